@@ -1,0 +1,12 @@
+namespace RTSEngine.GUI
+{
+    /// <summary>
+    /// Placeholder with no behaviour yet.
+    /// </summary>
+    public class InputManager
+    {
+        public InputManager()
+        {
+        }
+    }
+}
