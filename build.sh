@@ -6,5 +6,5 @@ dotnet build Games.sln -c Release -nologo -v q
 if [ "${1:-}" = "test" ]; then
 	runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 	cd tests/Games.Tests/bin/Release
-	xvfb-run -a mono "$runner" Games.Tests.dll -parallel none
+	xvfb-run -a mono "$runner" Games.Tests.dll -parallel none -noshadow
 fi

@@ -867,6 +867,7 @@ namespace Brume
 			// therefore ends up not in the list.
 			foreach(BrumeObject obj in _lstObjectToAdd)
 			{
+				InitObject(obj);
 				lock(objects)
 				{
 					objects.Add(obj);
@@ -1735,7 +1736,7 @@ namespace Brume
 									rayObjectPoint.Normalize();
 						
 									// Intersect the ray with the mesh
-									BrumeIntersectionInfo objectInfo = null;
+									BrumeIntersectionInfo objectInfo;
 									BrumeIntersectionInfo[] hits;
 						
 									if(GraphicApi.IntersectGeometry(geometry,rayObjectStart, rayObjectPoint, out objectInfo, out hits))
@@ -1768,7 +1769,7 @@ namespace Brume
 										rayObjectPoint.Normalize();
 						
 										// Intersect the ray with the mesh
-										BrumeIntersectionInfo objectInfo = null;
+										BrumeIntersectionInfo objectInfo;
 										BrumeIntersectionInfo[] hits;
 						
 										if(GraphicApi.IntersectGeometrySubset(geometry, i, rayObjectStart, rayObjectPoint, out objectInfo, out hits))

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using NetStorm;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 

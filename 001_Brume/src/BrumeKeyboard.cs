@@ -175,7 +175,7 @@ namespace Brume
                     }
                     return false;
                 }
-                return state[key];
+                return state[(Key)key];
             }
             return false;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Brume;
-using NetStorm;
 using System.Windows.Forms;
 
 namespace Brume

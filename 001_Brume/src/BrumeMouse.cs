@@ -1,6 +1,7 @@
 namespace Brume {
     using System.Windows.Forms;
 
+    using Microsoft.DirectX;
     using Microsoft.DirectX.DirectInput;
 
     /// <summary>

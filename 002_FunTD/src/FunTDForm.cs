@@ -10,8 +10,6 @@ using RTSEngine.Entities.Static.Buildings.Towers;
 using RTSEngine;
 using RTSEngine.Environments;
 using RTSEngine.Entities.Projectiles;
-using RTSEngine.Extensions;
-using RTSEngine.HelpersManager;
 
 namespace FunTD
 {
@@ -55,8 +53,8 @@ namespace FunTD
             this.Text = "FunTD";
 
             // These settings have to be in place before the base form starts the device.
-            InitStates.Resolution = BrumeInitParams.Res800x600; // 800x600 resolution
-            InitStates.Mode = BrumeInitParams.Fullscreen; // fullscreen mode
+            InitStates.Resolution = BrumeInitParams.RESOLUTION_800x600; // 800x600 resolution
+            InitStates.Mode = BrumeInitParams.MODE_FULLSCREEN; // fullscreen mode
 
             // The search directories must be registered before anything loads, because the map,
             // meshes and textures are found through them.

@@ -5,7 +5,7 @@ using RTSEngine.GameLogic;
 using RTSEngine.Entities.Moveable.MoveableEntities;
 using RTSEngine.Entities.Moveable;
 using RTSEngine.Entities;
-using RTSEngine.Entities.Moveable.MoveableEntities.MonstersMaker;
+using static RTSEngine.Entities.Moveable.MoveableEntities.MonstersMaker;
 using RTSEngine;
 using Brume;
 

@@ -4,10 +4,8 @@ using System.Xml;
 using System.Text;
 using System.IO;
 using RTSEngine.Utils;
-using RTSEngine.Renderer;
 using RTSEngine.IA.Pathfinding;
 using RTSEngine.Entities;
-using RTSEngine.Entities.Building;
 using Brume;
 
 namespace RTSEngine

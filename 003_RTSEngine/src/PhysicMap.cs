@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using RTSEngine.Entities.Units;
 using RTSEngine.GameLogic;
 using RTSEngine.IA.Pathfinding;
 using Brume;

@@ -80,9 +80,9 @@ namespace RTSEngine
             _oModel.RenderStates.Lighted = true;
             _oModel.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
             _oModel.Size = SIZE;
-            _oModel.RenderStates.TextureStates[0].ColorArg1 = BrumeTextureParams.ArgDiffuse;
-            _oModel.RenderStates.TextureStates[0].ColorArg2 = BrumeTextureParams.ArgDiffuse;
-            _oModel.RenderStates.TextureStates[0].ColorOperation = BrumeTextureParams.OpAdd;
+            _oModel.RenderStates.TextureStates[0].ColorArg1 = BrumeTextureParams.ARG_DIFFUSE;
+            _oModel.RenderStates.TextureStates[0].ColorArg2 = BrumeTextureParams.ARG_DIFFUSE;
+            _oModel.RenderStates.TextureStates[0].ColorOperation = BrumeTextureParams.OP_ADD;
             // The box spans -1 to 1 in both directions, before Size and orientation are applied.
             _oModel.AddBoundingBox(new BrumeBoundingBox(new BrumeVector(-1, -1, 0), new BrumeVector(1, 1, 0)));
         }

@@ -18,8 +18,7 @@ namespace TestBrume
 		public Program()
 		{
             this.Text = "ShootInfo";
-            // The resolution flags are combined with bitwise OR into one value.
-            this.InitStates.Resolution = BrumeInitParams.Res_800 | BrumeInitParams.Res_600 | BrumeInitParams.HardwareVertexProcessing;
+            this.InitStates.Resolution = BrumeInitParams.RESOLUTION_800x600;
 
             // Asset folders have to be registered before GameInit loads pad.x, mothership.x and
             // the textures by file name.
@@ -71,7 +70,7 @@ namespace TestBrume
         protected override void MoveScene(float fElapsedTime)
         {
             // Flèche Droite
-            if (BrumeKeyboard.IsPressed(BrumeKey.KEY_RIGHT))
+            if (BrumeKeyboard.IsPressed(BrumeKey.Right))
             {
                 // Left and right are exclusive (else if), as are up and down, but one key from
                 // each pair can be held at the same time, which moves the ship diagonally.
@@ -79,24 +78,24 @@ namespace TestBrume
             }
 
             // Flèche Gauche
-            else if (BrumeKeyboard.IsPressed(BrumeKey.KEY_LEFT))
+            else if (BrumeKeyboard.IsPressed(BrumeKey.Left))
             {
                 _player.MoveLeft(fElapsedTime);
             }
 
             // Flèche Bas
-            if (BrumeKeyboard.IsPressed(BrumeKey.KEY_DOWN))
+            if (BrumeKeyboard.IsPressed(BrumeKey.Down))
             {
                 _player.MoveDown(fElapsedTime);
             }
             // Flèche Haut
-            else if (BrumeKeyboard.IsPressed(BrumeKey.KEY_UP))
+            else if (BrumeKeyboard.IsPressed(BrumeKey.Up))
             {
                 _player.MoveUp(fElapsedTime);
             }
 
             // Barre d'espace
-            if (BrumeKeyboard.IsPressed(BrumeKey.KEY_SPACE))
+            if (BrumeKeyboard.IsPressed(BrumeKey.Space))
             {
                 _player.Shoot();
             }
@@ -119,7 +118,7 @@ namespace TestBrume
         {
             base.AfterRendering();
 
-            if (BrumeKeyboard.IsPressed(BrumeKey.KEY_ESCAPE))
+            if (BrumeKeyboard.IsPressed(BrumeKey.Escape))
             {
                 this.Close();
             }

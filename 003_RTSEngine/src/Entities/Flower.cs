@@ -34,7 +34,7 @@ namespace RTSEngine.Entities
             _model.Mesh = planGrass;
             _model.RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
             _model.RenderStates.Lighted = false;
-            _model.RenderStates.AlphaTesting = BrumeRenderParams.SEUILALPHASUPERIEUR;
+            _model.RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             _model.RenderStates.AlphaTestingValue = 255;
 
             _model.Pos = pPosition;

@@ -26,7 +26,7 @@ namespace RTSEngine.Entities
             _model.Mesh = planGrass;
             _model.RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
             _model.RenderStates.Lighted = false;
-            _model.RenderStates.AlphaTesting = BrumeRenderParams.SEUILALPHASUPERIEUR;
+            _model.RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             // With the alpha test at 255, only fully opaque texels are drawn, so the plane's
             // transparent parts leave no hard edges.
             _model.RenderStates.AlphaTestingValue = 255;
@@ -44,7 +44,7 @@ namespace RTSEngine.Entities
             boundingBoxes[0].Mesh = planGrass;
             boundingBoxes[0].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
             boundingBoxes[0].RenderStates.Lighted = false;
-            boundingBoxes[0].RenderStates.AlphaTesting = BrumeRenderParams.SEUILALPHASUPERIEUR;
+            boundingBoxes[0].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             boundingBoxes[0].RenderStates.AlphaTestingValue = 255;
             boundingBoxes[0].Size = SIZE;
 
@@ -60,7 +60,7 @@ namespace RTSEngine.Entities
             boundingBoxes[1].Mesh = planGrass;
             boundingBoxes[1].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
             boundingBoxes[1].RenderStates.Lighted = false;
-            boundingBoxes[1].RenderStates.AlphaTesting = BrumeRenderParams.SEUILALPHASUPERIEUR;
+            boundingBoxes[1].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             boundingBoxes[1].RenderStates.AlphaTestingValue = 255;
             boundingBoxes[1].Size = SIZE;
             boundingBoxes[1].Billboarding = true;

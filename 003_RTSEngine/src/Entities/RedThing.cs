@@ -19,7 +19,7 @@ namespace RTSEngine.Entities
             _model.Mesh = lMesh;
             _model.RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
             _model.RenderStates.Lighted = false;
-            _model.RenderStates.AlphaTesting = BrumeRenderParams.EnableAlphaTest;
+            _model.RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             // Only fully opaque texels pass the alpha test.
             _model.RenderStates.AlphaTestingValue = 255;
 

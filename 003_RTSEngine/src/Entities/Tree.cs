@@ -74,7 +74,7 @@ namespace RTSEngine.Entities
             // The world matrix is replaced just before the shadow is drawn, so the object's own
             // Pos and Orient are overridden at render time.
             _shadowObject.BeforeRenderEvent += _shadowObject_BeforeRenderEvent;
-            _shadowObject.RenderStates.AlphaBlending = BrumeRenderParams.EnableAlphaBlending;
+            _shadowObject.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
             _shadowObject.AddBoundingBox(new BrumeBoundingBox(new BrumeVector(-0.5f, -0.5f, 0)/SIZE, new BrumeVector(0.5f, 0.5f, 4)/SIZE));
         }
 

@@ -1,9 +1,7 @@
 using System;
 using Brume;
 using System.Drawing;
-using RTSEngine.Environments.Bonuses;
 using RTSEngine.GameLogic;
-using RTSEngine.Entities.Units;
 
 namespace RTSEngine.Environments
 {

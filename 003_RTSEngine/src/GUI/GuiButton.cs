@@ -32,8 +32,9 @@ namespace RTSEngine.GUI
             _strTextureName = pTexture;
             _objButton = new BrumeSquareTextured(RTSEngineForm.Engine, "button");
             _objButton.RenderStates.Texture[0] = GetStateTexture(ButtonState.Default);
-            _objButton.RenderStates.Perspective = BrumeRenderParams.SPRITE;
-            _objButton.RenderStates.AlphaBlending = BrumeRenderParams.STANDARD_AVEC_ALPHATEST;
+            _objButton.RenderStates.Perspective = BrumeRenderParams.PERSPECTIVE_HUD;
+            _objButton.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
+            _objButton.RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             _objButton.RenderStates.Lighted = false;
             _objButton.HasGlobalSize = false;
             _objButton.XSize = pLocation.Width;

@@ -100,7 +100,8 @@ namespace TestBrume.Effects
             _object.RenderStates.Lighted = false;
             // Additive blending with culling turned off makes the quad glow and stay visible from
             // both sides.
-            _object.RenderStates.AlphaBlending = BrumeRenderParams.AlphaBlend_On | BrumeRenderParams.NoCulling | BrumeRenderParams.Additive;
+            _object.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_TEXTUREALPHA;
+            _object.RenderStates.Culling = BrumeRenderParams.CULLING_NO;
             _object.Size = 0.2f;
             _object.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, -1));
         }

@@ -23,7 +23,8 @@ namespace RTSEngine.Entities.Explosions
             _model.Mesh.Init();
             _model.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
             _model.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("range.jpg");
-            _model.RenderStates.AlphaBlending = BrumeRenderParams.NORMAL_AVEC_ALPHATEST;
+            _model.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
+            _model.RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
             _model.RenderStates.UseOwnAmbientLight = true;
             _model.RenderStates.AmbientLight = System.Drawing.Color.LightBlue;
 

@@ -2,7 +2,6 @@ using System;
 using RTSEngine.GameLogic;
 using System.Drawing;
 using RTSEngine.Utils;
-using RTSEngine.Entities.Units;
 using Brume;
 
 namespace RTSEngine.Entities.Moveable

@@ -1,4 +1,6 @@
+using System;
 using Brume;
+using RTSEngine.GameLogic;
 using RTSEngine.Entities.Static.Buildings.Towers;
 
 
@@ -7,7 +9,7 @@ namespace RTSEngine.Entities.Projectiles
 	/// <summary>
 	/// Summary description for MagicalProjectile.
 	/// </summary>
-	public class MagicalProjectile : Projectile
+	public class MagicalProjectile : BalisticProjectile
 	{
 		/// <summary>
 		/// Colorfiltering lors du lancement du projectile
@@ -17,19 +19,24 @@ namespace RTSEngine.Entities.Projectiles
 		/// Colorfiltering lors de l'imimpact du projectile
 		/// </summary>
 		private ColorFiltering launchcolorfiltering;
-		public MagicalProjectile (BrumeVector pLocation, WorldEntity pTarget, int pDamage):base(pTarget,pDamage)
+		public MagicalProjectile (BrumeVector pLocation, WorldEntity pTarget, int pDamage):base(pLocation,pTarget,pDamage)
 		{
-			BrumeXMesh sphere=EntitiesModelLoader.GetModel(RTSEngineForm.Engine,"other\\server blast\\sphere_conv.X");
-			_object=new BrumeLightedObject(RTSEngineForm.Engine,"magicalBullet");
-			_object.Mesh=sphere;
-			_object.RenderStates.UseOwnAmbientLight=true;
+			_object = new BrumeSquareTextured(RTSEngineForm.Engine, "o");
+			_object.Mesh.Init();
+			_object.Init();
+			_object.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("dno3.png");
+			_object.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
+			// The shared location vector is offset by 0.1 in Y to lift the sprite above the
+			// ground.
+			_object.Pos = pLocation;
+			_object.Pos.Y += 0.1F;
+			_object.Size = 1.0F;
+			_object.RenderStates.UseOwnAmbientLight = true;
+			_object.Billboarding = true;
 			_object.RenderStates.AmbientLight=System.Drawing.Color.FromArgb(150,150,150);
 			// Turning off the Z-buffer keeps the glowing sphere visible through the geometry in
 			// front of it.
-			_object.RenderStates.ZBuffer=false;
-			_object.Size=0.00125f;
-			_object.Pos=pLocation;
-			_object.RenderStates.AlphaBlending=BrumeRenderParams.ALPHABLEND_AlphaBlending;
+			_object.RenderStates.ZBuffered=false;
 			_object.Up=new BrumeVector(0.5f,0.5f,-0.5f);
 			_object.MoveEvent+=new BrumeObjectMoveDelegate(_object_MoveEvent);
 			_object.RenderStates.Lighted=true;
@@ -43,6 +50,16 @@ namespace RTSEngine.Entities.Projectiles
 			launchcolorfiltering.OnEnd+=new ColorFiltering.ColorFilteringEvent(fifi);
 			lauchcolorfiltering.Begin();
 
+		}
+
+		public override void Update(float pElapsedTime, GameMap pGameMap)
+		{
+			// Homes in on the target's current position every frame at 0.01 units per elapsed time
+			// unit, normalized so the speed does not depend on distance.
+			BrumeVector oDirection = Target.Location - _object.Pos;
+			oDirection.Normalize();
+			_object.Pos += oDirection * pElapsedTime * 0.01F;
+			base.Update(pElapsedTime, pGameMap);
 		}
 
 		private void coffe()

@@ -69,29 +69,4 @@ namespace RTSEngine.Entities.Projectiles
             base.Hit(pTarger);
         }
     }
-
-    /// <summary>
-    /// A splash projectile with fixed values: direct damage 1, splash range 2.0, splash damage 1.
-    /// </summary>
-    public class CanonBulletProjectile : SplashProjectile
-    {
-        private const float SIZE = 0.008f;
-
-        public CanonBulletProjectile(BrumeVector pLocation, WorldEntity pTarget, int pDamage)
-            :base(pLocation, pTarget, 1, 2.0f, 1)
-        {
-            //Creation du mesh de la tower
-            BrumeXMesh mesh = EntitiesModelLoader.GetModel(RTSEngineForm.Engine, "mine.X");
-
-            _object = new BrumeLightedObject(RTSEngineForm.Engine, "CanonBulletProjectile");
-            _object.Mesh = mesh;
-            // Init is called after the mesh is set, before position, size and orientation.
-            _object.Init();
-
-            _object.Pos = pLocation;
-            this._object.Pos.Y += 0.1f;
-            _object.Size = SIZE;
-            _object.Orient(new BrumeVector(0.0f, 1.0f, 0.0f), new BrumeVector(0.0f, 0.0f, 1.0f));
-        }
-    }
 }

@@ -362,7 +362,7 @@ namespace RTSEngine.GUI.Camera
         // this method was added to avoid glitch when tabs were pushed
         private bool CheckMouseInBrume (float pElapsedTime)
         {
-            if (brume.InitStates.Mode == BrumeInitParams.FullScreen)
+            if (brume.InitStates.Mode == BrumeInitParams.MODE_FULLSCREEN)
                 return true;
             // The offsets allow for the window frame and title bar around the render area in
             // windowed mode.

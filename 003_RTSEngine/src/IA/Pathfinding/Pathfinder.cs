@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Collections.Generic;
-using RTSEngine.PathNodes;
 using RTSEngine.GameLogic;
 using RTSEngine.Entities;
 

@@ -61,7 +61,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
             _model.Mesh.Init();
             _model.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
             _model.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("range.jpg");
-            _model.RenderStates.AlphaBlending = BrumeRenderParams.BlendElementByAlpha | BrumeRenderParams.BlendBackgroundByInverseAlpha;
+            _model.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
             _model.RenderStates.UseOwnAmbientLight = true;
             _model.RenderStates.AmbientLight = this._color;
             _model.Pos = _location;

@@ -62,7 +62,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 oSquare.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("stary.jpg");
                 oSquare.Size = 1;
                 oSquare.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
-                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.BlendElementByAlpha | BrumeRenderParams.BlendBackgroundByInverseAlpha;
+                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
                 oSquare.RenderStates.UseOwnAmbientLight = true;
                 oSquare.RenderStates.AmbientLight = Color.Yellow;
                 _model.AddChild(oSquare);
@@ -79,7 +79,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 oSquare.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("stary.jpg");
                 oSquare.Size = 1;
                 oSquare.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
-                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.BlendElementByAlpha | BrumeRenderParams.BlendBackgroundByInverseAlpha;
+                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
                 oSquare.RenderStates.UseOwnAmbientLight = true;
                 oSquare.RenderStates.AmbientLight = Color.Yellow;
                 _model.AddChild(oSquare);
@@ -95,7 +95,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 oSquare.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("stary.jpg");
                 oSquare.Size = 1;
                 oSquare.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
-                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.BlendElementByAlpha | BrumeRenderParams.BlendBackgroundByInverseAlpha;
+                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
                 oSquare.RenderStates.UseOwnAmbientLight = true;
                 oSquare.RenderStates.AmbientLight = Color.Yellow;
                 _model.AddChild(oSquare);
@@ -111,7 +111,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 oSquare.RenderStates.Texture[0] = RTSEngineForm.Engine.GetTexture("stary.jpg");
                 oSquare.Size = 1;
                 oSquare.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, 1));
-                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.BlendElementByAlpha | BrumeRenderParams.BlendBackgroundByInverseAlpha;
+                oSquare.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
                 oSquare.RenderStates.UseOwnAmbientLight = true;
                 oSquare.RenderStates.AmbientLight = Color.Yellow;
                 _model.AddChild(oSquare);

@@ -54,7 +54,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
 			_magicalSphere=new BrumeSquareTextured(RTSEngineForm.Engine,"o");
 			_magicalSphere.Mesh.Init();
 			_magicalSphere.RenderStates.Texture[0]=RTSEngineForm.Engine.GetTexture("dno3.png");
-			_magicalSphere.RenderStates.AlphaBlending=BrumeRenderParams.ALPHABLEND_AlphaBlending;
+			_magicalSphere.RenderStates.AlphaBlending=BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
 			_magicalSphere.Pos=pLocation;
 			_magicalSphere.Pos.Y+=3.2f;
 			_magicalSphere.Size=0.1f;

@@ -1,0 +1,69 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Games.Tests
+{
+	/// <summary>
+	/// Starts a game through its own Main, as the README's start command does, and lets a test look
+	/// at the running form between frames: onFrame runs on each idle turn after the engine started,
+	/// with the frame count, and returns false to close the window (as Escape does).
+	/// </summary>
+	static class GameRunner
+	{
+		public static void Run(string assembly, string mainType, Func<Brume.Brume, int, bool> onFrame, int maxFrames = 2000)
+		{
+			int frame = 0;
+			bool closing = false;
+			EventHandler idle = (s, e) =>
+			{
+				if (closing || Application.OpenForms.Count == 0)
+					return;
+				Brume.Brume game = Application.OpenForms[0] as Brume.Brume;
+				if (game == null)
+				{
+					// The engine's error box: close it so its exception reaches the test.
+					Application.OpenForms[0].Close();
+					return;
+				}
+				frame++;
+				if (!onFrame(game, frame) || frame >= maxFrames)
+				{
+					closing = true;
+					game.Close();
+				}
+			};
+			Application.Idle += idle;
+			try
+			{
+				Type type = Assembly.Load(assembly).GetType(mainType);
+				type.GetMethod("Main", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+			}
+			finally
+			{
+				Application.Idle -= idle;
+			}
+			Assert.True(closing, "the game stopped before the test closed it");
+		}
+
+		/// <summary> Reads a field of an object through reflection (the games keep their state private). </summary>
+		public static object Field(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f != null)
+					return f.GetValue(o);
+			}
+			throw new MissingFieldException(o.GetType().Name, name);
+		}
+
+		/// <summary> Presses or releases a key on the game window, as the keyboard does. </summary>
+		public static void Key(Form form, Keys key, bool down)
+		{
+			string method = down ? "OnKeyDown" : "OnKeyUp";
+			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(key) });
+		}
+	}
+}
