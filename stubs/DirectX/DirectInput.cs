@@ -87,7 +87,7 @@ namespace Microsoft.DirectX.DirectInput
 
 		public void SetCooperativeLevel(IntPtr window, CooperativeLevelFlags flags)
 		{
-			Dispose();
+			Dispose(); // drops an earlier window's hooks
 			control = Control.FromHandle(window);
 			control.LostFocus += OnLostFocus;
 			Application.AddMessageFilter(this);

@@ -59,11 +59,21 @@ namespace Games.Tests
 			throw new MissingFieldException(o.GetType().Name, name);
 		}
 
-		/// <summary> Presses or releases a key on the game window, as the keyboard does. </summary>
+		/// <summary> Posts a key press or release to the game window's message queue, as the keyboard does. </summary>
 		public static void Key(Form form, Keys key, bool down)
 		{
-			string method = down ? "OnKeyDown" : "OnKeyUp";
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(key) });
+			Post(form, down ? 0x100 : 0x101, (IntPtr)key, IntPtr.Zero);
+		}
+
+		/// <summary> Posts a window message (WM_*) through Mono's message queue. </summary>
+		public static void Post(Control control, int msg, IntPtr wParam, IntPtr lParam)
+		{
+			Assembly forms = typeof(Control).Assembly;
+			Type xplat = forms.GetType("System.Windows.Forms.XplatUI");
+			object message = Enum.ToObject(forms.GetType("System.Windows.Forms.Msg"), msg);
+			xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
+				new Type[] { typeof(IntPtr), message.GetType(), typeof(IntPtr), typeof(IntPtr) }, null)
+				.Invoke(null, new object[] { control.Handle, message, wParam, lParam });
 		}
 	}
 }
