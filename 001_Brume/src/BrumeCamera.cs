@@ -333,17 +333,17 @@ namespace Brume {
             BrumeVector pp = new BrumeVector();
             if(x <= 0)
                 pp.X = -1;
-            else if(x >= this.brume.ControlToRender.Width)
+            else if(x >= this.brume.ControlToRender.ClientSize.Width)
                 pp.X = 1;
             else
-                pp.X = -1.0f + (x / this.brume.ControlToRender.Width) * 2.0f;
+                pp.X = -1.0f + (x / this.brume.ControlToRender.ClientSize.Width) * 2.0f;
 
             if(y <= 0)
                 pp.Y = 1;
-            else if(y >= this.brume.ControlToRender.Height)
+            else if(y >= this.brume.ControlToRender.ClientSize.Height)
                 pp.Y = -1;
             else
-                pp.Y = 1.0f - (y / this.brume.ControlToRender.Height) * 2.0f;
+                pp.Y = 1.0f - (y / this.brume.ControlToRender.ClientSize.Height) * 2.0f;
             pp.Z = 1;
 
             BrumeMatrix m = ViewMatrix * this.ProjectionMatrix;

@@ -58,6 +58,7 @@ namespace Brume
 
                 BrumeMeshGeometry geometry = new BrumeMeshGeometry();
 				brumeMesh.geometries.Add(geometry);              
+				brumeMesh.nbrGeometries++;
                 geometry.meshName = name;
                 geometry.meshFilename = brumeMesh.filename;
 

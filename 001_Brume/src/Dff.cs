@@ -125,7 +125,7 @@ namespace Brume
 						BrumeLog.debug("Dff.loadSections", blank + " value = " + dffObject.clumps[dffObject.nbrClumps-1].frameList.frameNames[dffObject.clumps[dffObject.nbrClumps-1].frameList.nbrFrameNames-1]);
 
 					break;
-				case DFFConsts.rwUNKNOWN1:
+				case DFFConsts.rwDATA:
 					if(parentSection == (int)DFFConsts.rwCLUMP)
 					{
 						if (dffObject.clumps[dffObject.nbrClumps - 1].mainDataWasRead)

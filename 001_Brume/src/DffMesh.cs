@@ -23,7 +23,7 @@ namespace Brume
 			this.invert   = invert;
 			this.texturePreload = texturePreload;
 			brume.Meshes.Add(name,this);
-			string fullPath = BrumeFileManager.GetFullPathForMesh(name);
+			string fullPath = BrumeFileManager.GetFullPathForMesh(meshName);
 			AvgStatTimer.Start("DFF LOAD");
 			dff = Dff.load(fullPath);
 			AvgStatTimer.Stop("DFF LOAD");

@@ -35,12 +35,12 @@ namespace FunTD
         }
 
         /// <summary>
-        /// Levels are looked up by an increasing counter; once it passes the last id, the
-        /// dictionary lookup throws KeyNotFoundException.
+        /// Levels are looked up by an increasing counter; once it passes the last id, no more
+        /// monsters come.
         /// </summary>
         public void LaunchNextLevel()
         {
-            this._iCurrentLevel++;
+            if (!(RTSEngineForm.Engine as FunTDForm).LevelLoader.Levels.ContainsKey(++this._iCurrentLevel)) return;
 
             LevelLoader.Level level = (RTSEngineForm.Engine as FunTDForm).LevelLoader.Levels[this._iCurrentLevel];
 
@@ -103,8 +103,6 @@ namespace FunTD
         /// </summary>
         void endArea_Enter(MoveableEntity pMoveableEntity)
         {
-            // Only this one decrement happens; the Remove call below may also fire Removed, so the
-            // count may drop by two.
             this._iNbCurrentUnitsAlive--;
 
             // Remove life point to the player

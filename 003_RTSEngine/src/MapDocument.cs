@@ -14,7 +14,7 @@ namespace RTSEngine
 	{
 		private string _strMapsFolder;
 		private Brume.Brume _oBrume;
-		private string DefaultMapsFolder = Path.GetDirectoryName(Application.ExecutablePath)+Path.DirectorySeparatorChar+"Maps"+Path.DirectorySeparatorChar;
+		private string DefaultMapsFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,"Maps")+Path.DirectorySeparatorChar;
 
 		public string MapsFolder
 		{
@@ -87,12 +87,11 @@ namespace RTSEngine
 			foreach(XmlNode entity in pLstEntities)
 			{
 				String strType = entity.Attributes["type"].Value;
-				// The Replace turns '.' into ',', so parsing follows the current culture and
-				// expects a comma decimal separator; SaveMap writes with ToString in that same
-				// culture.
-				float fX = float.Parse(entity.Attributes["locationX"].Value.Replace('.',','));
-				float fY = float.Parse(entity.Attributes["locationY"].Value.Replace('.',','));
-				float fZ = float.Parse(entity.Attributes["locationZ"].Value.Replace('.',','));
+				// SaveMap writes with ToString in the current culture: a comma decimal separator
+				// becomes '.', read the same in every culture.
+				float fX = float.Parse(entity.Attributes["locationX"].Value.Replace(',','.'),System.Globalization.CultureInfo.InvariantCulture);
+				float fY = float.Parse(entity.Attributes["locationY"].Value.Replace(',','.'),System.Globalization.CultureInfo.InvariantCulture);
+				float fZ = float.Parse(entity.Attributes["locationZ"].Value.Replace(',','.'),System.Globalization.CultureInfo.InvariantCulture);
 				// The constructor is looked up by type name and is expected to register the entity
 				// with the map; the returned reference is not kept here.
 				Entities.MapEntity oTrainEntity = (Entities.MapEntity) TypeInvoker.InvokeConstructor(strType, new object[] {_oBrume, pMap, new BrumeVector(fX, fY, fZ)});
@@ -101,9 +100,7 @@ namespace RTSEngine
 
 		public void SaveMap(PhysicMap pMap)
 		{
-			// This always writes to the default folder, even when MapsFolder points elsewhere, so
-			// a map loaded from a custom folder is saved somewhere else.
-			XmlTextWriter textWriter = new XmlTextWriter(DefaultMapsFolder+pMap.MapName+".xml",Encoding.Default);
+			XmlTextWriter textWriter = new XmlTextWriter(_strMapsFolder+pMap.MapName+".xml",Encoding.Default);
 
 			textWriter.WriteStartDocument();
 	

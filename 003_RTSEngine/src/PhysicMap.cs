@@ -108,8 +108,8 @@ namespace RTSEngine
             {
                 oMouseRay.Pos += oMouseRay.Dir * 0.1f;
             }
-            // Points more than half a tile outside the map return BrumeVector.Empty.
-            if (oMouseRay.Pos.X < -0.5 || oMouseRay.Pos.Z < -0.5f || oMouseRay.Pos.X > Width + 0.5 || oMouseRay.Pos.Z > Height + 0.5)
+            // Points outside the map return BrumeVector.Empty.
+            if (oMouseRay.Pos.X < -0.5 || oMouseRay.Pos.Z < -0.5f || oMouseRay.Pos.X >= Width || oMouseRay.Pos.Z >= Height)
             {
                 return BrumeVector.Empty;
             }

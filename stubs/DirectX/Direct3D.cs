@@ -168,6 +168,7 @@ namespace Microsoft.DirectX.Direct3D
 		{
 			window = renderWindowHandle;
 			PresentationParameters = presentationParameters[0].Clone();
+			if (!PresentationParameters.Windowed) Control.FromHandle(window).ClientSize = new Size(PresentationParameters.BackBufferWidth, PresentationParameters.BackBufferHeight);
 		}
 
 		/// <summary>Takes new presentation parameters, raising DeviceLost before and DeviceReset after.</summary>

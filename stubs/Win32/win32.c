@@ -3,7 +3,8 @@
  * P/Invokes call. Built with gcc into libbrumewin32.so and mapped for Mono by
  * 001_Brume/Brume.dll.config (<dllmap>); the DllImport lines in Brume stay as they are.
  *
- * - QueryPerformanceCounter/Frequency: a monotonic nanosecond clock.
+ * - QueryPerformanceCounter/Frequency: a monotonic nanosecond clock, counted from shortly
+ *   before the first call so the engine's float milliseconds stay exact.
  * - SetWindowLong/GetWindowLong: remember the value per window and index.
  * - PeekMessage cannot see Mono's WinForms queue. Mono raises Application.Idle again and
  *   again while idle, so it answers "no message" once (one frame) and then "a message is
@@ -12,11 +13,15 @@
 #include <stdint.h>
 #include <time.h>
 
+static int64_t start;
+
 int QueryPerformanceCounter(int64_t *count)
 {
 	struct timespec ts;
 	clock_gettime(CLOCK_MONOTONIC, &ts);
-	*count = (int64_t)ts.tv_sec * 1000000000LL + ts.tv_nsec;
+	if (!start)
+		start = (int64_t)ts.tv_sec * 1000000000LL + ts.tv_nsec - 1000000000LL;
+	*count = (int64_t)ts.tv_sec * 1000000000LL + ts.tv_nsec - start;
 	return 1;
 }
 

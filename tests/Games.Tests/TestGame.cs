@@ -36,6 +36,12 @@ namespace Games.Tests
 			bool closing = false;
 			EventHandler idle = (s, e) =>
 			{
+				if (Application.OpenForms.Count > 0 && Application.OpenForms[0] != game)
+				{
+					// The engine's error box: close it so its exception reaches the test.
+					Application.OpenForms[0].Close();
+					return;
+				}
 				if (closing || !game.EngineStarted)
 					return;
 				if (!onFrame(game, ++frame) || frame >= 2000)

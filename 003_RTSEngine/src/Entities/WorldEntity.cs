@@ -134,6 +134,7 @@ namespace RTSEngine.Entities
 		/// </summary>
 		public virtual void Remove()
 		{
+			_bIsAlive=false;
 			RTSEngineForm.Engine.RemoveObject(_object);
 			RTSEngineForm.Engine.WorldEntitiesManager.Remove(this);
 		}

@@ -9,12 +9,13 @@ namespace RTSEngine.Utils
     public static class TypeInvoker
     {
         /// <summary>
-        /// It looks in the entry assembly first, then in the assembly holding this code. It returns
-        /// null if neither has the type. The name must be namespace-qualified.
+        /// It looks in the entry assembly (the game's, when a host such as a test runner has none)
+        /// first, then in the assembly holding this code. It returns null if neither has the type.
+        /// The name must be namespace-qualified.
         /// </summary>
         public static object InvokeConstructor(string pTypeName, object[] pParameters)
         {
-            Assembly a = Assembly.GetEntryAssembly();
+            Assembly a = Assembly.GetEntryAssembly() ?? RTSEngineForm.Engine.GetType().Assembly;
             Type t = a.GetType(pTypeName, false);
 
             // Si on arrive pas a retrouver le type a l'aide de l'entryAssembly on essaye par l'assembly du DLL

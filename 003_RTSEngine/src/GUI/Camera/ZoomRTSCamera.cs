@@ -406,12 +406,12 @@ namespace RTSEngine.GUI.Camera
                     Animtrame = 10;
                     if (Pos.Y > 20)
                     {
-                        SpeedZoom = -0.02f;
+                        SpeedZoom = 0.02f;
                         return;
                     }
                     if (Pos.Y < 9)
                     {
-                        SpeedZoom = 0.02f;
+                        SpeedZoom = -0.02f;
                         return;
                     }
                 }

@@ -16,9 +16,9 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
             if (pTower.CurrentCoolDown > 0)
                 return;
 
-            // A new target is searched for only when there is none or the current one has no
-            // constitution left.
-            if (pTower.Target == null || pTower.Target.Constitution <= 0)
+            // A new target is searched for only when there is none or the current one is dead or
+            // removed.
+            if (pTower.Target == null || !pTower.Target.IsAlive)
             {
                 // Owner id 0 is the side towers defend. Anything AlliancesManager counts as enemy
                 // to 0 is a candidate.

@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Brume;
+using Xunit;
+
+namespace Games.Tests
+{
+	/// <summary> The engine itself, through the smallest game (TestGame) started by Play/BrumeInit. </summary>
+	public class EngineTests
+	{
+		static BrumeCamera LookAlongZ(TestGame game)
+		{
+			BrumeCamera cam = new BrumeCamera(game, "cam", new BrumeVector(0, 0, -10), new BrumeVector(0, 0, 1), new BrumeVector(0, 1, 0));
+			game.SetActiveCamera(cam);
+			return cam;
+		}
+
+		static BrumeObject Ball(TestGame game, float x, float y, float z)
+		{
+			BrumeObject ball = new BrumeSphereTextured(game, "ball" + x + y + z);
+			ball.Pos = new BrumeVector(x, y, z);
+			return ball;
+		}
+
+		[Fact]
+		public void GameInitObjectsGetInitMoveEachFrameAndCloseDestroysEngine()
+		{
+			BrumeObject ball = null;
+			float moved = 0;
+			TestGame played = null;
+			TestGame.Run(game =>
+			{
+				played = game;
+				LookAlongZ(game);
+				ball = Ball(game, 0, 0, 0);
+				ball.MoveEvent += (o, ms) => { o.Pos.X += ms / 1000f; moved += ms / 1000f; };
+			}, (game, frame) =>
+			{
+				if (frame == 1)
+					return true;
+				Assert.True(ball.IsInitDone);
+				Assert.Contains(ball, game.GetObjects());
+				Assert.Equal(ball.Pos.X, ball.WorldTransformation.M41);
+				return frame < 20;
+			});
+			Assert.True(moved > 0);
+			Assert.Equal(moved, ball.Pos.X, 3);
+			Assert.Null(played.PhysicsWorld);
+		}
+
+		[Fact]
+		public void TextureSizeXMeshFramesAndKeyPressReachTheEngine()
+		{
+			bool seenDown = false, seenUp = false;
+			TestGame.Run(game =>
+			{
+				BrumeTexture arial = game.GetTexture("arial.png");
+				Assert.Equal(256, arial.TextureWidth);
+				Assert.Equal(512, arial.TextureHeight);
+				Assert.Same(arial, game.GetTexture("arial.png"));
+
+				BrumeXMesh camera = (BrumeXMesh)game.Meshes["camera"];
+				Assert.Equal("Body", camera.rootFrame.FirstChild.Name);
+				BrumeMeshGeometry box = camera.rootFrame.FirstChild.Geometry;
+				Assert.Equal(8, camera.GetNumVertices(box));
+				Assert.Equal(12, camera.GetNumFaces(box));
+			}, (game, frame) =>
+			{
+				if (frame == 2)
+					GameRunner.Key(game, Keys.Space, true);
+				if (frame == 6)
+				{
+					seenDown = BrumeKeyboard.IsPressed(BrumeKey.Space);
+					GameRunner.Key(game, Keys.Space, false);
+				}
+				if (frame == 10)
+					seenUp = !BrumeKeyboard.IsPressed(BrumeKey.Space);
+				return frame < 10;
+			});
+			Assert.True(seenDown, "space not seen pressed");
+			Assert.True(seenUp, "space still seen pressed after release");
+		}
+
+		[Fact]
+		public void CubeSphereAndCylinderGetShapesAndBodiesThenFallAndRestOnPlane()
+		{
+			BrumeObject cube = null, ball = null, cylinder = null;
+			float time = 0, cubeStart = 0;
+			TestGame.Run(game =>
+			{
+				LookAlongZ(game);
+				new BrumeCollisionPlane(game, 0, 1, 0, 0, null);
+				cube = new BrumeLightedObject(game, "cube");
+				cube.Mesh = game.Meshes["cubeMesh"];
+				cube.HasGlobalSize = false;
+				cube.YSize = 2;
+				cube.Pos = new BrumeVector(-3, 3, 0);
+				ball = Ball(game, 0, 3, 0);
+				ball.Size = 2;
+				cylinder = new BrumeCylinderTextured(game, "cylinder", 0.5f, 2, 8);
+				cylinder.Pos = new BrumeVector(3, 3, 0);
+				foreach (BrumeObject o in new[] { cube, ball, cylinder })
+					o.HasPhysicsAndCollisions = true;
+				Assert.IsType<BrumePhysicsBox>(cube.PhysicsBody);
+				Assert.IsType<BrumeCollisionBox>(Assert.Single(cube.PhysicsBody.GetCollisionShapes()));
+				Assert.IsType<BrumePhysicsSphere>(ball.PhysicsBody);
+				Assert.IsType<BrumeCollisionSphere>(Assert.Single(ball.PhysicsBody.GetCollisionShapes()));
+				Assert.IsType<BrumePhysicsCylinder>(cylinder.PhysicsBody);
+				Assert.IsType<BrumeCollisionCylinder>(Assert.Single(cylinder.PhysicsBody.GetCollisionShapes()));
+				Assert.Null(game.GenerateCollisionShapes(new BrumeObject(game, "no mesh")));
+			}, (game, frame) =>
+			{
+				if (frame == 1)
+					cubeStart = cube.Pos.Y;
+				time += game.ElapsedMs;
+				return time < 2500;
+			});
+			Assert.Equal(3, cubeStart, 2);
+			Assert.InRange(cube.Pos.Y, 0.95f, 1.05f);
+			Assert.InRange(ball.Pos.Y, 0.95f, 1.05f);
+			Assert.InRange(cylinder.Pos.Y, 0.45f, 0.55f);
+		}
+
+		[Fact]
+		public void MouseRayThroughActiveCameraPicksNearestObjectUnderIt()
+		{
+			BrumeObject ball = null, box = null, picked = null, pickedInCorner = null;
+			int hits = 0;
+			List<BrumeObject> all = new List<BrumeObject>();
+			List<float> distances = new List<float>();
+			TestGame.Run(game =>
+			{
+				LookAlongZ(game);
+				ball = Ball(game, 0, 0, 0);
+				box = new BrumeLightedObject(game, "box");
+				box.Mesh = game.Meshes["camera"];
+				box.Pos = new BrumeVector(0, 0, 5);
+			}, (game, frame) =>
+			{
+				if (frame == 2)
+					GameRunner.Post(game, 0x200, IntPtr.Zero, (IntPtr)(game.ClientSize.Width / 2 | (game.ClientSize.Height / 2) << 16));
+				if (frame == 5)
+				{
+					game.PickObject(game.ActiveCamera.GetRayFromMouse(), out picked, out hits);
+					game.PickObjects(game.ActiveCamera.GetRayFromMouse(), ref all, ref distances);
+					GameRunner.Post(game, 0x200, IntPtr.Zero, (IntPtr)(5 | 5 << 16));
+				}
+				if (frame == 8)
+				{
+					int none;
+					game.PickObject(game.ActiveCamera.GetRayFromMouse(), out pickedInCorner, out none);
+				}
+				return frame < 8;
+			});
+			Assert.Same(ball, picked);
+			Assert.Contains(box.Childs[0], all);
+			Assert.Equal(9.5f, distances[all.IndexOf(ball)], 2);
+			Assert.True(hits >= 3, "ball and box hits");
+			Assert.Null(pickedInCorner);
+		}
+
+		/// <summary> A font sprite sheet that records each glyph drawn: its sprite and where it is placed. </summary>
+		class GlyphRecorder : BrumeQuadGridMeshTextured
+		{
+			public readonly List<KeyValuePair<int, BrumeMatrix>> Drawn = new List<KeyValuePair<int, BrumeMatrix>>();
+			readonly Brume.Brume brume;
+
+			public GlyphRecorder(Brume.Brume brume) : base(brume, "glyphs", 32, 32, 256, 512, 3)
+			{
+				this.brume = brume;
+			}
+
+			public override void Render()
+			{
+				Drawn.Add(new KeyValuePair<int, BrumeMatrix>(CurrentSprite, brume.GraphicApi.GetWorld()));
+				base.Render();
+			}
+		}
+
+		[Fact]
+		public void FontMessageLaysOutGlyphsAlongLinesOnTheHud()
+		{
+			GlyphRecorder glyphs = null;
+			TestGame.Run(game =>
+			{
+				LookAlongZ(game);
+				glyphs = new GlyphRecorder(game);
+				BrumeFont font = new BrumeFont(game, "font", glyphs, "HiA");
+				font.RenderStates.Perspective = BrumeRenderParams.PERSPECTIVE_HUD;
+				font.Size = 16;
+				font.AddMsg(game.HUDX(10), game.HUDY(10), "Hi?\nA");
+			}, (game, frame) => frame < 2);
+			Assert.True(glyphs.Drawn.Count >= 3);
+			List<KeyValuePair<int, BrumeMatrix>> first = glyphs.Drawn.GetRange(0, 3);
+			Assert.Equal(new[] { 0, 1, 2 }, first.ConvertAll(g => g.Key));
+			BrumeMatrix h = first[0].Value, i = first[1].Value, a = first[2].Value;
+			Assert.Equal(-400 + 10 + 8, h.M41, 3);
+			Assert.Equal(300 - 10 - 8, h.M42, 3);
+			Assert.Equal(16, i.M41 - h.M41, 3);
+			Assert.Equal(h.M41, a.M41, 3);
+			Assert.Equal(-16, a.M42 - h.M42, 3);
+		}
+
+		[Fact]
+		public void AlphaObjectsRenderAfterOpaqueOnesFarthestFirst()
+		{
+			List<string> order = new List<string>(), drawn = null;
+			TestGame.Run(game =>
+			{
+				LookAlongZ(game);
+				string[] names = { "opaque1", "near alpha", "far alpha", "opaque2" };
+				float[] z = { 0, 0, 5, 5 };
+				for (int n = 0; n < 4; n++)
+				{
+					BrumeObject o = new BrumeSphereTextured(game, names[n]);
+					o.Pos = new BrumeVector(n - 2, 0, z[n]);
+					if (names[n].Contains("alpha"))
+						o.RenderStates.AlphaBlending = BrumeRenderParams.ALPHABLENDING_INVERTSOURCE;
+					o.BeforeRenderEvent += r => order.Add(r.name);
+				}
+			}, (game, frame) =>
+			{
+				if (frame == 3)
+					drawn = new List<string>(order);
+				order.Clear();
+				return frame < 3;
+			});
+			Assert.Equal(new[] { "opaque1", "opaque2", "far alpha", "near alpha" }, drawn);
+		}
+
+		/// <summary> A RenderWare chunk (type, size, library stamp 0x0C02FFFF as in GTA VC files) holding the given parts. </summary>
+		static byte[] Chunk(uint type, params byte[][] parts)
+		{
+			MemoryStream body = new MemoryStream();
+			foreach (byte[] part in parts)
+				body.Write(part, 0, part.Length);
+			return Data(w => { w.Write(type); w.Write((uint)body.Length); w.Write(0x0C02FFFF); w.Write(body.ToArray()); });
+		}
+
+		static byte[] Data(Action<BinaryWriter> write)
+		{
+			MemoryStream s = new MemoryStream();
+			write(new BinaryWriter(s));
+			return s.ToArray();
+		}
+
+		static byte[] Struct(Action<BinaryWriter> write)
+		{
+			return Chunk(1, Data(write));
+		}
+
+		static void Frame(BinaryWriter w, int parent)
+		{
+			foreach (float f in new float[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 })
+				w.Write(f);
+			w.Write(parent);
+			w.Write(0);
+		}
+
+		/// <summary> The smallest .dff: a clump with frames "root" and its child "quad", whose atomic holds a square of 2 faces. </summary>
+		static byte[] QuadDff()
+		{
+			byte[] noExtension = Chunk(3);
+			return Chunk(0x10,
+				Struct(w => w.Write(1)),
+				Chunk(0x0E, Struct(w => { w.Write(2); Frame(w, -1); Frame(w, 0); }),
+					Chunk(3, Chunk(0x253F2FE, Data(w => w.Write("root".ToCharArray())))),
+					Chunk(3, Chunk(0x253F2FE, Data(w => w.Write("quad".ToCharArray()))))),
+				Chunk(0x1A, Struct(w => w.Write(1)),
+					Chunk(0x0F, Struct(w =>
+					{
+						w.Write((ushort)0x12); w.Write((ushort)0); w.Write(2); w.Write(4); w.Write(1);
+						w.Write(1f); w.Write(1f); w.Write(0f);
+						foreach (short v in new short[] { 1, 0, 0, 2, 2, 0, 0, 3 }) // Vertex2, Vertex1, material, Vertex3
+							w.Write(v);
+						foreach (float f in new float[] { 0, 0, 0, 1.5f })
+							w.Write(f);
+						w.Write(1); w.Write(1);
+						foreach (float f in new float[] { -1, -1, 0, -1, 1, 0, 1, 1, 0, 1, -1, 0, 0, 0, -1, 0, 0, -1, 0, 0, -1, 0, 0, -1 })
+							w.Write(f);
+					}),
+						Chunk(8, Struct(w => { w.Write(1); w.Write(-1); }),
+							Chunk(7, Struct(w => { w.Write(0); w.Write(0xFFFFFFFF); w.Write(0); w.Write(0); }), noExtension)),
+						noExtension)),
+				Chunk(0x14, Struct(w => { w.Write(1); w.Write(0); w.Write(5); w.Write(0); }), noExtension),
+				noExtension);
+		}
+
+		[Fact]
+		public void DffFileLoadsIntoMeshWithFramesVerticesAndFaces()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "brume-dff-test");
+			Directory.CreateDirectory(dir);
+			File.WriteAllBytes(Path.Combine(dir, "quad.dff"), QuadDff());
+			BrumeFileManager.AddDirForMeshes(dir);
+			DffMesh mesh = null;
+			BrumeObject quad = null, picked = null;
+			TestGame.Run(game =>
+			{
+				LookAlongZ(game);
+				mesh = new DffMesh(game, "quadMesh", "quad.dff", false, false, false);
+				quad = new BrumeLightedObject(game, "quad");
+				quad.Mesh = mesh;
+			}, (game, frame) =>
+			{
+				if (frame == 3)
+				{
+					BrumeRay ray = new BrumeRay();
+					ray.Pos = new BrumeVector(0.5f, 0.5f, -10);
+					ray.Dir = new BrumeVector(0, 0, 1);
+					int hits;
+					game.PickObject(ray, out picked, out hits);
+				}
+				return frame < 3;
+			});
+			Assert.Equal("root", mesh.rootFrame.Name);
+			Assert.Equal("quad", mesh.rootFrame.FirstChild.Name);
+			BrumeMeshGeometry geometry = mesh.rootFrame.FirstChild.Geometry;
+			Assert.Equal(4, mesh.GetNumVertices(geometry));
+			Assert.Equal(2, mesh.GetNumFaces(geometry));
+			Assert.Same(quad.Childs[0], picked);
+		}
+
+		[Fact]
+		public void SoundPoolHandsOutSourceThenCopiesAndReusesAStoppedOne()
+		{
+			FieldInfo status = typeof(BrumeSoundBuffer).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
+			BrumeSoundBuffer source = new BrumeSoundBuffer();
+			source.Volume = -500;
+			BrumeSoundPool pool = new BrumeSoundPool(source, 2);
+			BrumeSoundBuffer first = pool.GetObject();
+			Assert.Same(source, first);
+			status.SetValue(first, BrumeSoundParams.SOUND_STATE_PLAYS);
+			BrumeSoundBuffer copy = pool.GetObject();
+			Assert.NotSame(source, copy);
+			Assert.Equal(-500, copy.Volume);
+			status.SetValue(copy, BrumeSoundParams.SOUND_STATE_LOOPING);
+			Assert.Null(pool.GetObject());
+			copy.Stop();
+			Assert.Same(copy, pool.GetObject());
+		}
+	}
+}

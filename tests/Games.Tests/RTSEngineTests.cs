@@ -1,0 +1,173 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Brume;
+using RTSEngine;
+using RTSEngine.Entities;
+using RTSEngine.Entities.Moveable;
+using RTSEngine.Entities.Moveable.MoveableEntities;
+using RTSEngine.Entities.Projectiles;
+using RTSEngine.Entities.Static.Buildings.Towers;
+using RTSEngine.Triggers;
+using Xunit;
+
+namespace Games.Tests
+{
+	/// <summary> RTSEngine's maps, towers, triggers and camera, joined to a game as FunTD joins them. </summary>
+	public class RTSEngineTests
+	{
+		[Fact]
+		public void MapLoadsTilesAndEntitiesAndSaveMapLoadsBackTheSame()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "RTSEngineTests" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(dir);
+			PhysicMap map = null, loaded = null;
+			bool treeBlocks = false;
+			try
+			{
+				RTSTestGame.Run(game =>
+				{
+					map = game.Map;
+					treeBlocks = !game.GameMap.Walkable[3, 6] && PhysicMap.MapEntities[3, 6].Single() is Tree;
+					// Off the tile grid: the saved position must read back as it was.
+					map.Entities.OfType<Flower>().Single().SetPosition(new BrumeVector(6.5f, 0, 9.25f));
+					MapDocument document = new MapDocument(game);
+					document.MapsFolder = dir;
+					document.SaveMap(map);
+					loaded = document.GetPhysicMap("FirstTD");
+				}, (game, frame) => frame < 3);
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+			Assert.Equal(new Size(24, 30), map.Size);
+			Assert.Equal(new[] { 1, 2 }, new[] { map.Map[0, 0].IndexTexture, map.Map[10, 29].IndexTexture });
+			Assert.Equal("Tree Tree Tree Tree Tree Flower NiceFlower Grass RedThing", string.Join(" ", map.Entities.Select(e => e.GetType().Name)));
+			Assert.True(treeBlocks);
+			Assert.Equal(map.Size, loaded.Size);
+			Assert.Equal(map.Map.Cast<Tile>().Select(t => t.IndexTexture * 100 + t.IndexModel), loaded.Map.Cast<Tile>().Select(t => t.IndexTexture * 100 + t.IndexModel));
+			Func<MapEntity, string> entity = e => e.GetType() + " " + e.X + " " + e.Y + " " + e.Z;
+			Assert.Equal(map.Entities.Select(entity), loaded.Entities.Select(entity));
+		}
+
+		[Fact]
+		public void CanonAndMagicTowersShootEnemiesInTheirRangeAndMagicHitsExplode()
+		{
+			CanonTower canon = null;
+			MagicTower magic = null;
+			GenericMonster inLine = null, diagonal = null, beside = null, friend = null;
+			float startDistance = 0, midDistance = 0, maxExplosionSize = 0;
+			BrumeObject explosion = null;
+			bool explosionGone = false;
+			RTSTestGame.Run(game => { }, (game, frame) =>
+			{
+				if (frame == 1)
+				{
+					// Placed as BuildManager places a built tower.
+					canon = new CanonTower(new BrumeVector(10, 0, 5), 0);
+					game.GameMap.Build(canon, canon.Location);
+					magic = new MagicTower(new BrumeVector(16, 0, 5), 0);
+					game.GameMap.Build(magic, magic.Location);
+					inLine = game.Spawn(10, 9, 1);     // on the canon's cross, 4 away
+					beside = game.Spawn(9, 6, 1);      // next to the canon but off its cross
+					friend = game.Spawn(7, 5, 0);      // on the canon's cross, nearer, but the towers' side
+					diagonal = game.Spawn(18, 7, 1);   // 2.8 from the magic tower, off its axes
+					// Let the first cooldown run out, as a slow frame would.
+					canon.Update(game.GameMap, canon.CurrentCoolDown);
+					magic.Update(game.GameMap, magic.CurrentCoolDown);
+				}
+				Projectile magical = game.ProjectilesManager.Projectiles.OfType<MagicalProjectile>().FirstOrDefault();
+				if (magical != null)
+				{
+					float distance = (magical.Object.Pos - diagonal.Location).Length();
+					if (startDistance == 0)
+						startDistance = distance;
+					midDistance = distance;
+				}
+				if (explosion == null && diagonal.Constitution < 20)
+					explosion = game.GetObjects().FirstOrDefault(o => o.RenderStates.AmbientLight == Color.LightBlue);
+				else if (explosion != null)
+				{
+					maxExplosionSize = Math.Max(maxExplosionSize, explosion.Size);
+					explosionGone = !game.GetObjects().Contains(explosion);
+				}
+				return !(explosionGone && inLine.Constitution < 20) && frame < 600;
+			});
+			Assert.Same(inLine, canon.Target);
+			Assert.Same(diagonal, magic.Target);
+			Assert.InRange(midDistance, 0.1f, startDistance - 0.5f);
+			// Canon bullet: 1 direct and 1 splash; magic: 16.
+			Assert.Equal(new[] { 18, 4, 20, 20 }, new[] { inLine.Constitution, diagonal.Constitution, beside.Constitution, friend.Constitution });
+			Assert.InRange(maxExplosionSize, 1f, 4f);
+			Assert.True(explosionGone);
+		}
+
+		[Fact]
+		public void MonsterWalkingIntoRectangleAreaTriggerRaisesEnter()
+		{
+			GenericMonster walker = null;
+			MoveableEntity entered = null;
+			float enteredZ = -1;
+			RTSTestGame.Run(game => { }, (game, frame) =>
+			{
+				if (frame == 1)
+				{
+					// FunTD's exit area and a unit walking there as its UnitsSpawner sends them.
+					RectangleAreaTrigger area = new RectangleAreaTrigger(7, 0, 15, 3);
+					area.Enter += delegate(MoveableEntity e)
+					{
+						if (entered == null)
+						{
+							entered = e;
+							enteredZ = e.Z;
+						}
+					};
+					walker = game.Spawn(10, 4.5f, 1);
+					new WalkBehavior(walker).GoToPositionFast(10, 0, game.GameMap);
+					game.Spawn(5, 1, 1); // beside the area
+				}
+				return entered == null && frame < 600;
+			});
+			Assert.Same(walker, entered);
+			Assert.InRange(enteredZ, 1f, 3f);
+		}
+
+		[Fact]
+		public void DebugCameraTurnsWithTheMouseAndMovesWithZ()
+		{
+			BrumeVector startDir = new BrumeVector(), turnedDir = new BrumeVector(), startPos = new BrumeVector(), move = new BrumeVector();
+			RTSTestGame.Run(game => { }, (game, frame) =>
+			{
+				if (frame == 2)
+					Cursor.Position = new Point(300, 300);
+				if (frame == 5)
+				{
+					startDir = game.Camera.Dir;
+					Cursor.Position = new Point(360, 300);
+				}
+				if (frame == 10)
+				{
+					turnedDir = game.Camera.Dir;
+					startPos = game.Camera.Pos;
+					GameRunner.Key(game, Keys.Z, true);
+				}
+				if (frame == 22)
+				{
+					GameRunner.Key(game, Keys.Z, false);
+					move = game.Camera.Pos - startPos;
+					return false;
+				}
+				return true;
+			});
+			// 60 pixels right turn the view 30 degrees right around the vertical.
+			float angle = (float)(Math.Atan2(turnedDir.X, turnedDir.Z) - Math.Atan2(startDir.X, startDir.Z)) * 180f / (float)Math.PI;
+			Assert.InRange(angle, 29f, 31f);
+			Assert.Equal(startDir.Y, turnedDir.Y, 3);
+			move.Normalize();
+			Assert.InRange(BrumeVector.Dot(move, turnedDir), 0.99f, 1.01f);
+		}
+	}
+}
