@@ -55,6 +55,7 @@ namespace Brume
         public static void Move(float fElapsedTime)
         {
             HashSet<BrumeObject> scene = null;
+            Brume sceneOf = null;
             // A copy, so that AnimationEnd handlers may change animations.
             foreach (BrumeObject obj in objects.ToArray())
             {
@@ -65,8 +66,12 @@ namespace Brume
                 // Objects taken out of the scene keep their animation but are not played.
                 if (obj.Parent == null)
                 {
-                    if (scene == null)
+                    // Per engine: objects of another (closed) window stay registered here.
+                    if (scene == null || sceneOf != obj.brume)
+                    {
                         scene = new HashSet<BrumeObject>(obj.brume.GetObjects());
+                        sceneOf = obj.brume;
+                    }
                     if (!scene.Contains(obj) && !obj.brume.Internals.Contains(obj))
                         continue;
                 }
