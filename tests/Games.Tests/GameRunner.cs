@@ -14,6 +14,13 @@ namespace Games.Tests
 	{
 		public static void Run(string assembly, string mainType, Func<Brume.Brume, int, bool> onFrame, int maxFrames = 2000)
 		{
+			Type type = Assembly.Load(assembly).GetType(mainType);
+			Run(() => type.GetMethod("Main", BindingFlags.Public | BindingFlags.Static).Invoke(null, null), onFrame, maxFrames);
+		}
+
+		/// <summary> The same for a game that start runs (a test game's Play). </summary>
+		public static void Run(Action start, Func<Brume.Brume, int, bool> onFrame, int maxFrames = 2000)
+		{
 			int frame = 0;
 			bool closing = false;
 			EventHandler idle = (s, e) =>
@@ -21,12 +28,14 @@ namespace Games.Tests
 				if (closing || Application.OpenForms.Count == 0)
 					return;
 				Brume.Brume game = Application.OpenForms[0] as Brume.Brume;
-				if (game == null)
+				if (game == null || Application.OpenForms.Count > 1)
 				{
 					// The engine's error box: close it so its exception reaches the test.
-					Application.OpenForms[0].Close();
+					Application.OpenForms[Application.OpenForms.Count - 1].Close();
 					return;
 				}
+				if (!game.EngineStarted)
+					return;
 				frame++;
 				if (!onFrame(game, frame) || frame >= maxFrames)
 				{
@@ -37,8 +46,7 @@ namespace Games.Tests
 			Application.Idle += idle;
 			try
 			{
-				Type type = Assembly.Load(assembly).GetType(mainType);
-				type.GetMethod("Main", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+				start();
 			}
 			finally
 			{

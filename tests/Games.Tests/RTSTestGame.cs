@@ -55,36 +55,7 @@ namespace Games.Tests
 		public static void Run(Action<RTSTestGame> init, Func<RTSTestGame, int, bool> onFrame)
 		{
 			RTSTestGame game = new RTSTestGame(init);
-			int frame = 0;
-			bool closing = false;
-			EventHandler idle = (s, e) =>
-			{
-				foreach (Form form in Application.OpenForms)
-					if (form != game)
-					{
-						// The engine's error box: close it so its exception reaches the test.
-						form.Close();
-						return;
-					}
-				if (closing || !game.EngineStarted)
-					return;
-				if (!onFrame(game, ++frame) || frame >= 2000)
-				{
-					closing = true;
-					game.Close();
-				}
-			};
-			Application.Idle += idle;
-			try
-			{
-				using (game)
-					game.Play();
-			}
-			finally
-			{
-				Application.Idle -= idle;
-			}
-			Assert.True(closing, "the game stopped before the test closed it");
+			GameRunner.Run(() => { using (game) game.Play(); }, (g, frame) => onFrame(game, frame));
 		}
 	}
 }

@@ -32,34 +32,7 @@ namespace Games.Tests
 		public static void Run(Action<TestGame> init, Func<TestGame, int, bool> onFrame)
 		{
 			TestGame game = new TestGame(init);
-			int frame = 0;
-			bool closing = false;
-			EventHandler idle = (s, e) =>
-			{
-				if (Application.OpenForms.Count > 0 && Application.OpenForms[0] != game)
-				{
-					// The engine's error box: close it so its exception reaches the test.
-					Application.OpenForms[0].Close();
-					return;
-				}
-				if (closing || !game.EngineStarted)
-					return;
-				if (!onFrame(game, ++frame) || frame >= 2000)
-				{
-					closing = true;
-					game.Close();
-				}
-			};
-			Application.Idle += idle;
-			try
-			{
-				using (game)
-					game.Play();
-			}
-			finally
-			{
-				Application.Idle -= idle;
-			}
+			GameRunner.Run(() => { using (game) game.Play(); }, (g, frame) => onFrame(game, frame));
 		}
 	}
 }
