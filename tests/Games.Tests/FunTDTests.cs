@@ -221,7 +221,7 @@ namespace Games.Tests
 				return Mouse(g, 0x200, 400, 300) && Mouse(g, 0x20A, 400, 300, 120 << 16);
 			}, Wait(90), g =>
 			{
-				Assert.True(g.ActiveCamera.Pos.Y < p.Y - 1);
+				Assert.InRange(g.ActiveCamera.Pos.Y, 8.5f, p.Y - 1); // zooms in, pushed back above its lower bound 9
 				p = g.ActiveCamera.Pos;
 				return Mouse(g, 0x207, 400, 300);
 			}, Wait(3), g => Mouse(g, 0x200, 400, 150), Wait(5), g =>

@@ -106,6 +106,34 @@ namespace Games.Tests
 		}
 
 		[Fact]
+		public void TowerLeavesATargetThatWasRemovedForTheNextEnemy()
+		{
+			CanonTower canon = null;
+			GenericMonster gone = null, next = null;
+			RTSTestGame.Run(game => { }, (game, frame) =>
+			{
+				if (frame == 1)
+				{
+					canon = new CanonTower(new BrumeVector(10, 0, 5), 0);
+					game.GameMap.Build(canon, canon.Location);
+					gone = game.Spawn(10, 7, 1);
+					next = game.Spawn(10, 9, 1);
+				}
+				// Let the cooldown run out, as a slow frame would: the tower fires in that frame.
+				if (frame == 1 || frame == 4)
+					canon.Update(game.GameMap, canon.CurrentCoolDown);
+				if (frame == 3)
+				{
+					Assert.Same(gone, canon.Target);
+					gone.Remove(); // as FunTD's exit area removes a monster that got through
+				}
+				return frame < 5;
+			});
+			Assert.Same(next, canon.Target);
+			Assert.Equal(20, gone.Constitution);
+		}
+
+		[Fact]
 		public void MonsterWalkingIntoRectangleAreaTriggerRaisesEnter()
 		{
 			GenericMonster walker = null;
