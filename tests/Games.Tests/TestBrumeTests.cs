@@ -124,11 +124,12 @@ namespace Games.Tests
 				}
 				return true;
 			});
-			// Right and Down win over Left and Up; the bound is checked before each step.
-			Assert.InRange(first.Z, 6, 6.1f);
-			Assert.InRange(first.X, 2, 2.1f);
-			Assert.InRange(ship.Pos.Z, -6.1f, -6);
-			Assert.InRange(ship.Pos.X, -10.1f, -10);
+			// Right and Down win over Left and Up; the bound is checked before each step, so the
+			// ship may pass it by one frame's step (0.4 for a frame of 100 ms).
+			Assert.InRange(first.Z, 6, 6.4f);
+			Assert.InRange(first.X, 2, 2.4f);
+			Assert.InRange(ship.Pos.Z, -6.4f, -6);
+			Assert.InRange(ship.Pos.X, -10.4f, -10);
 		}
 
 		[Fact]
@@ -149,7 +150,7 @@ namespace Games.Tests
 				ship = Ship(game).Pos;
 				return shots == null || shots.Count < 2;
 			});
-			Assert.InRange(fired[1] - fired[0], 800, 850);
+			Assert.InRange(fired[1] - fired[0], 800, 950); // the cooldown, plus up to one frame
 			BrumeObject shot = (BrumeObject)shots[0];
 			Assert.InRange(ship.X - shot.Pos.X, (fired[1] - fired[0]) / 100, (fired[1] - fired[0]) / 100 + 0.5f);
 			Assert.Equal(ship.Z, shot.Pos.Z);
