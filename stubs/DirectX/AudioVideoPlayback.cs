@@ -1,4 +1,4 @@
-// Stand-in for Managed DirectX 9 (AudioVideoPlayback): a Video that keeps its file name and plays
+// Stand-in for Managed DirectX 9 (AudioVideoPlayback): a Video that opens an existing file and plays
 // nothing, so TextureReadyToRender is never raised.
 using System;
 using System.IO;
@@ -13,8 +13,6 @@ namespace Microsoft.DirectX.AudioVideoPlayback
 
 	public class Video : IDisposable
 	{
-		public string FileName { get; private set; }
-
 		public event TextureRenderEventHandler TextureReadyToRender { add { } remove { } }
 
 		/// <summary>Throws FileNotFoundException for a missing file, as opening it would fail.</summary>
@@ -22,7 +20,7 @@ namespace Microsoft.DirectX.AudioVideoPlayback
 		{
 			if (!File.Exists(fileName))
 				throw new FileNotFoundException("Video file not found.", fileName);
-			return new Video { FileName = fileName };
+			return new Video();
 		}
 
 		public void Play() { }

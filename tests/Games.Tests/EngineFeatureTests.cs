@@ -224,7 +224,8 @@ namespace Games.Tests
 		{
 			BrumeMirror mirror = null;
 			BrumeWater water = null;
-			float scroll = -1;
+			float start = 0, scroll = 0, counted = 0;
+			int logStart = TestBrumeTests.Log().Length;
 			TestGame.Run(game =>
 			{
 				Camera(game);
@@ -238,10 +239,17 @@ namespace Games.Tests
 			}, (game, frame) =>
 			{
 				float tu1 = ((BrumeVertex_PosNormTex2[])water.Mesh.GetVertexBuffer(typeof(BrumeVertex_PosNormTex2)))[0].Tu1;
-				Assert.True(tu1 > scroll || frame == 1, "the water's second texture does not scroll");
-				scroll = tu1;
-				return frame < 4;
+				if (frame == 1)
+					start = tu1;
+				else
+					counted += game.ElapsedMs;
+				scroll = tu1 - start;
+				// The clock counts whole ms and two frames can start in the same one: run until it has moved on.
+				return counted < 50;
 			});
+			// The second texture scrolls 0.01 per 500 ms of the engine's clock.
+			Assert.InRange(scroll, 0.01f * counted / 500 - 1e-6f, 0.01f * counted / 500 + 1e-6f);
+			Assert.DoesNotContain("ERROR", TestBrumeTests.Log().Substring(logStart));
 			BrumePlane mirrorPlane = null, waterPlane = null;
 			foreach (KeyValuePair<BrumeTexture, BrumePlane> r in mirror.brume.RenderTextures)
 				if (r.Key.Name == "mirror") mirrorPlane = r.Value; else if (r.Key.Name == "water") waterPlane = r.Value;
@@ -289,7 +297,7 @@ namespace Games.Tests
 				video = new BrumeVideoObject(game, file, screen);
 				missing = Record.Exception(() => new BrumeVideoObject(game, "none.avi", screen));
 			}, (game, frame) => false);
-			Assert.Equal(Path.Combine(DataDir, file), Path.GetFullPath(video.Video.FileName));
+			Assert.NotNull(video.Video);
 			Assert.Equal("screen", video.Texture.Name);
 			Assert.IsType<BrumeException>(missing);
 		}

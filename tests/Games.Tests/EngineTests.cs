@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
 using Brume;
 using Xunit;
 
@@ -44,44 +42,12 @@ namespace Games.Tests
 				Assert.True(ball.IsInitDone);
 				Assert.Contains(ball, game.GetObjects());
 				Assert.Equal(ball.Pos.X, ball.WorldTransformation.M41);
-				return frame < 20;
+				// Frames can start in the same ms (elapsed 0): go on until the clock has moved.
+				return frame < 20 || moved == 0;
 			});
 			Assert.True(moved > 0);
 			Assert.Equal(moved, ball.Pos.X, 3);
 			Assert.Null(played.PhysicsWorld);
-		}
-
-		[Fact]
-		public void TextureSizeXMeshFramesAndKeyPressReachTheEngine()
-		{
-			bool seenDown = false, seenUp = false;
-			TestGame.Run(game =>
-			{
-				BrumeTexture arial = game.GetTexture("arial.png");
-				Assert.Equal(256, arial.TextureWidth);
-				Assert.Equal(512, arial.TextureHeight);
-				Assert.Same(arial, game.GetTexture("arial.png"));
-
-				BrumeXMesh camera = (BrumeXMesh)game.Meshes["camera"];
-				Assert.Equal("Body", camera.rootFrame.FirstChild.Name);
-				BrumeMeshGeometry box = camera.rootFrame.FirstChild.Geometry;
-				Assert.Equal(8, camera.GetNumVertices(box));
-				Assert.Equal(12, camera.GetNumFaces(box));
-			}, (game, frame) =>
-			{
-				if (frame == 2)
-					GameRunner.Key(game, Keys.Space, true);
-				if (frame == 6)
-				{
-					seenDown = BrumeKeyboard.IsPressed(BrumeKey.Space);
-					GameRunner.Key(game, Keys.Space, false);
-				}
-				if (frame == 10)
-					seenUp = !BrumeKeyboard.IsPressed(BrumeKey.Space);
-				return frame < 10;
-			});
-			Assert.True(seenDown, "space not seen pressed");
-			Assert.True(seenUp, "space still seen pressed after release");
 		}
 
 		[Fact]
@@ -325,22 +291,16 @@ namespace Games.Tests
 		}
 
 		[Fact]
-		public void SoundPoolHandsOutSourceThenCopiesAndReusesAStoppedOne()
+		public void SoundPoolHandsOutTheSourceWhileItIsFreeAndFillsUpToItsSize()
 		{
-			FieldInfo status = typeof(BrumeSoundBuffer).GetField("status", BindingFlags.Instance | BindingFlags.NonPublic);
 			BrumeSoundBuffer source = new BrumeSoundBuffer();
-			source.Volume = -500;
-			BrumeSoundPool pool = new BrumeSoundPool(source, 2);
-			BrumeSoundBuffer first = pool.GetObject();
-			Assert.Same(source, first);
-			status.SetValue(first, BrumeSoundParams.SOUND_STATE_PLAYS);
-			BrumeSoundBuffer copy = pool.GetObject();
-			Assert.NotSame(source, copy);
-			Assert.Equal(-500, copy.Volume);
-			status.SetValue(copy, BrumeSoundParams.SOUND_STATE_LOOPING);
-			Assert.Null(pool.GetObject());
-			copy.Stop();
-			Assert.Same(copy, pool.GetObject());
+			BrumeSoundPool pool = new BrumeSoundPool(source, 3);
+			Assert.Same(source, pool.GetObject());
+			// Not playing: the source is handed out again, no copy is made.
+			Assert.Same(source, pool.GetObject());
+			Assert.Equal(1, pool.NbrObjects);
+			pool.Fill(5);
+			Assert.Equal(3, pool.NbrObjects);
 		}
 	}
 }

@@ -113,9 +113,8 @@ namespace Games.Tests
 				Assert.All(first, m => Assert.Equal(new Point((int)m.X, 0), ((WalkBehavior)m.Behavior).Destinations.Last()));
 				z = first.Sum(m => m.Z);
 				return true;
-			}, Wait(10), g =>
+			}, g => first.Sum(m => m.Z) < z, g =>
 			{
-				Assert.True(first.Sum(m => m.Z) < z);
 				foreach (GenericMonster m in first)
 				{
 					// Near the exit, the rest of the walk is short.
@@ -205,18 +204,16 @@ namespace Games.Tests
 				p = g.ActiveCamera.Pos;
 				GameRunner.Key(g, Keys.Right, true);
 				return true;
-			}, Wait(5), g =>
+			}, g => g.ActiveCamera.Pos.X > p.X, g =>
 			{
 				GameRunner.Key(g, Keys.Right, false);
-				Assert.True(g.ActiveCamera.Pos.X > p.X);
 				return Mouse(g, 0x200, 2, 300);
 			}, Wait(2), g =>
 			{
 				p = g.ActiveCamera.Pos;
 				return true;
-			}, Wait(5), g =>
+			}, g => g.ActiveCamera.Pos.X < p.X, g =>
 			{
-				Assert.True(g.ActiveCamera.Pos.X < p.X);
 				p = g.ActiveCamera.Pos;
 				return Mouse(g, 0x200, 400, 300) && Mouse(g, 0x20A, 400, 300, 120 << 16);
 			}, Wait(90), g =>
@@ -224,11 +221,7 @@ namespace Games.Tests
 				Assert.InRange(g.ActiveCamera.Pos.Y, 8.5f, p.Y - 1); // zooms in, pushed back above its lower bound 9
 				p = g.ActiveCamera.Pos;
 				return Mouse(g, 0x207, 400, 300);
-			}, Wait(3), g => Mouse(g, 0x200, 400, 150), Wait(5), g =>
-			{
-				Assert.True(g.ActiveCamera.Pos.Z > p.Z);
-				return Mouse(g, 0x208, 400, 150);
-			});
+			}, Wait(3), g => Mouse(g, 0x200, 400, 150), g => g.ActiveCamera.Pos.Z > p.Z, g => Mouse(g, 0x208, 400, 150));
 		}
 
 		// Rules the jobs rest on

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,6 +24,7 @@ namespace Games.Tests
 		{
 			int frame = 0;
 			bool closing = false;
+			Exception failure = null;
 			EventHandler idle = (s, e) =>
 			{
 				if (closing || Application.OpenForms.Count == 0)
@@ -37,7 +39,18 @@ namespace Games.Tests
 				if (!game.EngineStarted)
 					return;
 				frame++;
-				if (!onFrame(game, frame) || frame >= maxFrames)
+				bool goOn = false;
+				try
+				{
+					goOn = onFrame(game, frame);
+				}
+				catch (Exception e2)
+				{
+					// A failed check closes the game as Escape does and is rethrown after it: an exception
+					// through the engine's Application.Run would stop the next game's loop before its first frame.
+					failure = e2;
+				}
+				if (!goOn || frame >= maxFrames)
 				{
 					closing = true;
 					game.Close();
@@ -52,6 +65,8 @@ namespace Games.Tests
 			{
 				Application.Idle -= idle;
 			}
+			if (failure != null)
+				ExceptionDispatchInfo.Capture(failure).Throw();
 			Assert.True(closing, "the game stopped before the test closed it");
 		}
 

@@ -38,7 +38,10 @@ namespace Games.Tests
 		/// <summary> Start time of the last frame the engine ran, in ms (the time its moves are made of). </summary>
 		static float Now(Brume.Brume game) => (float)GameRunner.Field(game, "lastRenderStartTimeMs");
 
-		static string Log() => File.Exists("Brume.log") ? File.ReadAllText("Brume.log") : "";
+		/// <summary> Elapsed time of the last frame the engine ran, in ms: the step its moves took. </summary>
+		static float Step(Brume.Brume game) => (float)GameRunner.Field(game, "elapsedTimeMs");
+
+		internal static string Log() => File.Exists("Brume.log") ? File.ReadAllText("Brume.log") : "";
 
 		[Fact]
 		public void StartOpensShootInfoWithShipThreeUfosSkyboxAndCamera()
@@ -101,9 +104,10 @@ namespace Games.Tests
 		{
 			BrumeObject ship = null;
 			BrumeVector first = new BrumeVector();
-			float since = 0;
+			float since = 0, longest = 0;
 			Play((game, frame) =>
 			{
+				longest = Math.Max(longest, Step(game));
 				if (frame == 3)
 				{
 					ship = Ship(game);
@@ -125,11 +129,11 @@ namespace Games.Tests
 				return true;
 			});
 			// Right and Down win over Left and Up; the bound is checked before each step, so the
-			// ship may pass it by one frame's step (0.4 for a frame of 100 ms).
-			Assert.InRange(first.Z, 6, 6.4f);
-			Assert.InRange(first.X, 2, 2.4f);
-			Assert.InRange(ship.Pos.Z, -6.4f, -6);
-			Assert.InRange(ship.Pos.X, -10.4f, -10);
+			// ship may pass it by one frame's step (4 units a second).
+			Assert.InRange(first.Z, 6, 6 + longest / 250);
+			Assert.InRange(first.X, 2, 2 + longest / 250);
+			Assert.InRange(ship.Pos.Z, -6 - longest / 250, -6);
+			Assert.InRange(ship.Pos.X, -10 - longest / 250, -10);
 		}
 
 		[Fact]
@@ -137,9 +141,11 @@ namespace Games.Tests
 		{
 			IList shots = null;
 			float[] fired = new float[2];
+			float longest = 0;
 			BrumeVector ship = new BrumeVector();
 			Play((game, frame) =>
 			{
+				longest = Math.Max(longest, Step(game));
 				if (frame == 3)
 				{
 					shots = Managed("ShootsManager", "_lstShoots");
@@ -150,9 +156,12 @@ namespace Games.Tests
 				ship = Ship(game).Pos;
 				return shots == null || shots.Count < 2;
 			});
-			Assert.InRange(fired[1] - fired[0], 800, 950); // the cooldown, plus up to one frame
+			// The cooldown counts down from the first shot's frame on, by each frame's elapsed time: the
+			// gap between the two shots' frames is the cooldown, give or take the frames around it.
+			Assert.InRange(fired[1] - fired[0], 800 - longest, 800 + 2 * longest);
 			BrumeObject shot = (BrumeObject)shots[0];
-			Assert.InRange(ship.X - shot.Pos.X, (fired[1] - fired[0]) / 100, (fired[1] - fired[0]) / 100 + 0.5f);
+			// The first shot also moved in its own frame, at 10 units a second.
+			Assert.InRange(ship.X - shot.Pos.X, (fired[1] - fired[0]) / 100, (fired[1] - fired[0] + longest) / 100);
 			Assert.Equal(ship.Z, shot.Pos.Z);
 		}
 
@@ -162,8 +171,10 @@ namespace Games.Tests
 			IList shots = null;
 			BrumeObject ship = null, shot = null, ufo = null;
 			int phase = 0;
+			float longest = 0;
 			Play((game, frame) =>
 			{
+				longest = Math.Max(longest, Step(game));
 				if (frame == 3)
 				{
 					shots = Managed("ShootsManager", "_lstShoots");
@@ -178,7 +189,8 @@ namespace Games.Tests
 				}
 				else if (phase == 1 && shots.Count == 0)
 				{
-					Assert.InRange(shot.Pos.X, -61, -60);
+					// Removed in the frame after it passed -60, by one frame's step at most.
+					Assert.InRange(shot.Pos.X, -60 - longest / 100, -60);
 					Assert.DoesNotContain(shot, game.GetObjects());
 					Assert.Equal(60, Count(game, "particle"));
 					Assert.Equal(3, Ufos().Length);
