@@ -160,8 +160,8 @@ namespace Games.Tests
 			// gap between the two shots' frames is the cooldown, give or take the frames around it.
 			Assert.InRange(fired[1] - fired[0], 800 - longest, 800 + 2 * longest);
 			BrumeObject shot = (BrumeObject)shots[0];
-			// The first shot also moved in its own frame, at 10 units a second.
-			Assert.InRange(ship.X - shot.Pos.X, (fired[1] - fired[0]) / 100, (fired[1] - fired[0] + longest) / 100);
+			// The first shot also moved in its own frame, at 10 units a second (0.001 for the float sums).
+			Assert.InRange(ship.X - shot.Pos.X, (fired[1] - fired[0]) / 100 - 0.001f, (fired[1] - fired[0] + longest) / 100 + 0.001f);
 			Assert.Equal(ship.Z, shot.Pos.Z);
 		}
 
