@@ -199,6 +199,8 @@ namespace Games.Tests
 		public void CameraScrollsWithArrowsAndEdgesZoomsWithTheWheelDragsWithTheMiddleButton()
 		{
 			BrumeVector p = new BrumeVector();
+			float lowest = float.MaxValue;
+			int zoomFrames = 90;
 			Play(g =>
 			{
 				p = g.ActiveCamera.Pos;
@@ -216,9 +218,15 @@ namespace Games.Tests
 			{
 				p = g.ActiveCamera.Pos;
 				return Mouse(g, 0x200, 400, 300) && Mouse(g, 0x20A, 400, 300, 120 << 16);
-			}, Wait(90), g =>
+			}, g =>
 			{
-				Assert.InRange(g.ActiveCamera.Pos.Y, 8.5f, p.Y - 1); // zooms in, pushed back above its lower bound 9
+				lowest = Math.Min(lowest, g.ActiveCamera.Pos.Y);
+				return --zoomFrames <= 0;
+			}, g =>
+			{
+				// Zooms in, then is pushed back above its lower bound 9 (how far back depends on the frames' length).
+				Assert.True(lowest < p.Y - 1);
+				Assert.True(g.ActiveCamera.Pos.Y > 8.5f);
 				p = g.ActiveCamera.Pos;
 				return Mouse(g, 0x207, 400, 300);
 			}, Wait(3), g => Mouse(g, 0x200, 400, 150), g => g.ActiveCamera.Pos.Z > p.Z, g => Mouse(g, 0x208, 400, 150));

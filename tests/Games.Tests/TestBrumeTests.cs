@@ -234,10 +234,11 @@ namespace Games.Tests
 			{
 				// Toward the player at X 0, 4 units/s; the weave's phase and the spin follow the same time.
 				float moved = ufos[i].Pos.X - spawnX[i];
-				Assert.Equal(played / 250, moved, 2);
-				Assert.Equal(spawnZ[i] + 2 * Math.Sin(moved), ufos[i].Pos.Z, 2);
-				Assert.Equal(Math.Sin(moved / 4), ufos[i].Up.X, 2);
-				Assert.Equal(Math.Cos(moved / 4), ufos[i].Up.Z, 2);
+				// Within 0.005: the frames' float sums differ by far less, wherever the values fall.
+				Assert.Equal(played / 250, moved, 0.005);
+				Assert.Equal(spawnZ[i] + 2 * Math.Sin(moved), ufos[i].Pos.Z, 0.005);
+				Assert.Equal(Math.Sin(moved / 4), ufos[i].Up.X, 0.005);
+				Assert.Equal(Math.Cos(moved / 4), ufos[i].Up.Z, 0.005);
 			}
 		}
 
