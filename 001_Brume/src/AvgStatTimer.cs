@@ -123,10 +123,9 @@ namespace Brume
             long cyclessec = 0;
             QueryPerformanceFrequency(out cyclessec);
 
-            // Integer division before the float conversion, so the result is in whole
-            // milliseconds; 3,579,545 ticks at 3,579,545 Hz gives 1000. timer * 1000 can overflow
-            // on a very large counter.
-            return timer * 1000 / cyclessec;
+            // Divided as a double, so fractions of a millisecond are kept; 3,579,545 ticks at
+            // 3,579,545 Hz gives 1000.
+            return (float)(timer * 1000.0 / cyclessec);
         }
 
         /// <summary>

@@ -514,9 +514,13 @@ namespace Brume
 		}
 
 		/// <summary> Called on form closing to destroy the Brume application. </summary>
-		/// <param name="e">Not used.</param>
+		/// <param name="e">Handed to the Closing handlers; when one cancels, the application keeps running.</param>
 		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
+			base.OnClosing(e);
+			if(e.Cancel)
+				return;
+
 			// The window is hidden before teardown so no more frames appear on a device being
 			// destroyed.
 			this.Hide();
@@ -529,10 +533,6 @@ namespace Brume
 			{
 				BrumeLog.info(this,  "Average times :\n" + AvgStatTimer.Dump());
 			}
-
-			// This calls OnClosed, not OnClosing, so Closing handlers attached to the form never
-			// run.
-			base.OnClosed(e);
 		}
 
 		/// <summary>

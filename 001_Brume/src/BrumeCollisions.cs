@@ -140,9 +140,9 @@ namespace Brume
                 {
                     // if no slip, then set friction in all directions
                     if (bPhysics1.Slip <= 0 || bPhysics2.Slip <= 0)
-                        odeContacts[i].Surface.mode = SurfaceMode.Approx1;
+                        odeContacts[i].Surface.mode = SurfaceMode.Mu2 | SurfaceMode.Approx1;
                     else
-                        odeContacts[i].Surface.mode = SurfaceMode.Slip1 | SurfaceMode.Slip2 | SurfaceMode.Approx1;
+                        odeContacts[i].Surface.mode = SurfaceMode.Mu2 | SurfaceMode.Slip1 | SurfaceMode.Slip2 | SurfaceMode.Approx1;
 
                     // setup collision surface; bounce = average(bounce1, bounce2)
                     float bounce = 0;

@@ -98,16 +98,15 @@ namespace Brume
                 // least 2; 1 divides zero by zero.
                 angle = (float)(2 * Math.PI * i) / (nbrSubdiv - 1);
 
-                // radiusUp is used at -height/2 and radiusDown at +height/2, opposite to what the
-                // names suggest.
-                vertices[2 + 2*i].Position = new BrumeVector((float)Math.Sin(angle) * radiusUp,
-                                                             (float)Math.Cos(angle) * radiusUp,
+                // radiusDown is used at -height/2 and radiusUp at +height/2.
+                vertices[2 + 2*i].Position = new BrumeVector((float)Math.Sin(angle) * radiusDown,
+                                                             (float)Math.Cos(angle) * radiusDown,
                                                              -height / 2);
                 vertices[2 + 2*i].Diffuse  = this.color;
                 
 
-                vertices[2 + 2 * i + 1].Position = new BrumeVector((float)Math.Sin(angle) * radiusDown,
-                                                               (float)Math.Cos(angle) * radiusDown,
+                vertices[2 + 2 * i + 1].Position = new BrumeVector((float)Math.Sin(angle) * radiusUp,
+                                                               (float)Math.Cos(angle) * radiusUp,
                                                                +height / 2);
                 vertices[2 + 2 * i + 1].Diffuse = this.color;
                 

@@ -89,14 +89,14 @@ namespace Brume
                 float cos = (float)Math.Cos(angle);
 
                 // The side leans by the radius difference over the height.
-                BrumeVector normal = BrumeVector.Normalize(new BrumeVector(sin * height, cos * height, radiusUp - radiusDown));
+                BrumeVector normal = BrumeVector.Normalize(new BrumeVector(sin * height, cos * height, radiusDown - radiusUp));
 
-                vertices[2 * i].Position = new BrumeVector(sin * radiusUp, cos * radiusUp, -height / 2);
+                vertices[2 * i].Position = new BrumeVector(sin * radiusDown, cos * radiusDown, -height / 2);
                 vertices[2 * i].Normal   = normal;
                 vertices[2 * i].Tu       = (float)i / (nbrSubdiv - 1);
                 vertices[2 * i].Tv       = 1;
 
-                vertices[2 * i + 1].Position = new BrumeVector(sin * radiusDown, cos * radiusDown, +height / 2);
+                vertices[2 * i + 1].Position = new BrumeVector(sin * radiusUp, cos * radiusUp, +height / 2);
                 vertices[2 * i + 1].Normal   = normal;
                 vertices[2 * i + 1].Tu       = vertices[2 * i].Tu;
                 vertices[2 * i + 1].Tv       = 0;

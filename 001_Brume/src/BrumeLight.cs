@@ -19,10 +19,10 @@ namespace Brume {
 		protected float attenuation2;
 		protected float falloff = 1.0f;
 		/// <summary>
-		/// Inner angle starts at 0.6 and outer at 0.5, so the inner cone is wider by default.
+		/// Inner angle starts at 0.5 and outer at 0.6, so the inner cone lies inside the outer one.
 		/// </summary>
-		protected float innerConeAngle = 0.6f;
-		protected float outerConeAngle = 0.5f;
+		protected float innerConeAngle = 0.5f;
+		protected float outerConeAngle = 0.6f;
 		protected float range = 10.0f;
 
 		protected bool enabled;

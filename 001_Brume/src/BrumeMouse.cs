@@ -46,8 +46,8 @@ namespace Brume {
         }
 
         /// <summary>
-        /// Acquire failures are swallowed so callers can retry later; GetMouseDelta calls this
-        /// again after a read fails.
+        /// Acquire failures are swallowed so callers can retry later; GetMouseDelta and
+        /// IsMouseButtonPressed call this again after a read fails.
         /// </summary>
         public static void Acquire() {
             try {
@@ -76,6 +76,7 @@ namespace Brume {
 
             } catch(DirectXException) {
                 // We got a failure, so the focus was lost.
+                Acquire();
                 return false;
             }
         }

@@ -1010,10 +1010,10 @@ namespace Brume
         /// <param name="obj">Object to reset</param>
         public void ResetLocalTransformationsToInitial(BrumeObject obj)
         {
-            // This copies this object's own initial frame transformation into every node. It
-            // happens only when both the node and this object have a frame.
+            // This copies each node's own initial frame transformation into it. It happens only
+            // when both the node and this object have a frame.
             if (obj.MeshFrame != null && MeshFrame != null)
-                obj.LocalTransformation = MeshFrame.InitialTransformation;
+                obj.LocalTransformation = obj.MeshFrame.InitialTransformation;
 
             foreach (BrumeObject child in obj.Childs)
             {

@@ -12,12 +12,12 @@ namespace Brume {
         }
 
         /// <summary>
-        /// Builds a unit-density box mass from the side lengths, then rescales it to Density before
+        /// Builds a unit-density box mass from the side lengths, then scales it by Density before
         /// giving it to the body.
         /// </summary>
         protected override void UpdateMass() {
             odeBodyMass.SetBox(1, lx, ly, lz);
-            odeBodyMass.Adjust(Density);
+            odeBodyMass.Adjust(Density * (float)odeBodyMass.mass);
             odeBody.SetMass(odeBodyMass);
         }
     }

@@ -23,7 +23,7 @@ namespace Brume
         {
             // Direction 3 is the Z axis.
             this.odeBodyMass.SetCappedCylinder(1.0f, 3, radius, length);
-            this.odeBodyMass.Adjust(this.Density);
+            this.odeBodyMass.Adjust(this.Density * (float)this.odeBodyMass.mass);
             this.odeBody.SetMass(this.odeBodyMass);
         }
     }

@@ -21,7 +21,7 @@ namespace Brume
             // The mass starts as a density-1 sphere, then is adjusted by Density before being
             // applied to the body.
             this.odeBodyMass.SetSphere(1.0f, radius);
-            this.odeBodyMass.Adjust(this.Density);
+            this.odeBodyMass.Adjust(this.Density * (float)this.odeBodyMass.mass);
             this.odeBody.SetMass(this.odeBodyMass);
         }
     }

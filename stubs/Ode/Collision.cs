@@ -206,6 +206,7 @@ namespace Ode
 	[Flags]
 	public enum SurfaceMode
 	{
+		Mu2 = 0x001,
 		Bounce = 0x004,
 		SoftERP = 0x008,
 		SoftCFM = 0x010,

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Brume;
 using Microsoft.DirectX.Direct3D;
@@ -55,7 +56,7 @@ namespace Games.Tests
 		{
 			// object -> farthest vertex from the centre the caller's sizes give
 			Dictionary<BrumeObject, float> reach = new Dictionary<BrumeObject, float>();
-			BrumeObject square = null, quad = null, triangle = null;
+			BrumeObject square = null, quad = null, triangle = null, coneT = null, coneC = null;
 			TestGame.Run(game =>
 			{
 				Camera(game);
@@ -63,8 +64,8 @@ namespace Games.Tests
 				reach[With(game, new BrumeCubeMeshColored(game, "cubeC", Color.Red))] = (float)Math.Sqrt(0.75);
 				reach[new BrumeSphereTextured(game, "sphereT", 2, 8, 6)] = 2;
 				reach[With(game, new BrumeSphereMeshColored(game, "sphereC", 2, 8, 6, Color.Red))] = 2;
-				reach[new BrumeConeTextured(game, "coneT", 0.5f, 1, 3, 8)] = (float)Math.Sqrt(1 + 1.5 * 1.5);
-				reach[With(game, new BrumeConeMeshColored(game, "coneC", 0.5f, 1, 3, 8, Color.Red))] = (float)Math.Sqrt(1 + 1.5 * 1.5);
+				reach[coneT = new BrumeConeTextured(game, "coneT", 0.5f, 1, 3, 8)] = (float)Math.Sqrt(1 + 1.5 * 1.5);
+				reach[coneC = With(game, new BrumeConeMeshColored(game, "coneC", 0.5f, 1, 3, 8, Color.Red))] = (float)Math.Sqrt(1 + 1.5 * 1.5);
 				reach[new BrumeCylinderTextured(game, "cylT", 1, 4, 8)] = (float)Math.Sqrt(1 + 2 * 2);
 				reach[new BrumeCylinderColored(game, "cylC", 1, 4, 8, Color.Red)] = (float)Math.Sqrt(1 + 2 * 2);
 				reach[With(game, new BrumeDiscMeshTextured(game, "discT", 2, 8))] = 2;
@@ -98,6 +99,9 @@ namespace Games.Tests
 				Assert.Equal((2 + 2) * (3 + 2), square.Mesh.GetNumVertices());
 				Assert.Equal(5 * 4, quad.Mesh.GetNumVertices());
 				Assert.Equal(new BrumeVector(0, 2, 0), Positions(triangle.Mesh)[2]);
+				// The upper radius (0.5) is the rim at +height/2.
+				foreach (BrumeObject cone in new[] { coneT, coneC })
+					Assert.Equal(0.5f, Positions(cone.Mesh).Where(p => p.Z > 1).Max(p => (float)Math.Sqrt(p.X * p.X + p.Y * p.Y)), 4);
 				// Every primitive was drawn once in the last frame (no other scene object has faces).
 				Assert.Equal(faces, game.CurrentStatistics.nbrFaces);
 				return false;
@@ -113,12 +117,17 @@ namespace Games.Tests
 			TestGame.Run(game =>
 			{
 				Camera(game);
-				BrumeXMesh mesh = new BrumeXMesh(game, "blob", "blob.x", false);
+				// blob.x with an un-animated frame of its own placed 3 along Z.
+				DataFile("hatblob.x", File.ReadAllText("Data/Meshes/blob.x").Replace(" Frame Body {",
+					" Frame Hat {\n  FrameTransformMatrix {\n   1,0,0,0,0,1,0,0,0,0,1,0,0,0,3,1;;\n  }\n }\n Frame Body {"));
+				BrumeXMesh mesh = new BrumeXMesh(game, "blob", "hatblob.x", false);
 				blob = new BrumeLightedObject(game, "blob" + Guid.NewGuid());
 				blob.Mesh = mesh;
 				blob.AnimationStates.PlayMode = BrumeAnimationParams.PLAY_ONCE;
 				// The mesh's own "Walk" (the manager's by-name registry keeps the first mesh's of a process).
 				blob.Animation = mesh.animations[0];
+				// Starting the animation puts each frame back to its own initial place.
+				Assert.Equal(3, blob.FindChildByName("Hat").LocalTransformation.M43);
 				blob.AnimationEnd += sender => ends++;
 			}, (game, frame) =>
 			{

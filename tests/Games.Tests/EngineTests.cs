@@ -28,17 +28,24 @@ namespace Games.Tests
 		{
 			BrumeObject ball = null;
 			float moved = 0;
+			int closings = 0, closed = 0;
 			TestGame played = null;
 			TestGame.Run(game =>
 			{
 				played = game;
+				// The first Close is cancelled by a Closing handler: the game goes on.
+				game.Closing += (s, e) => e.Cancel = closings++ == 0;
+				game.Closed += (s, e) => closed++;
 				LookAlongZ(game);
 				ball = Ball(game, 0, 0, 0);
 				ball.MoveEvent += (o, ms) => { o.Pos.X += ms / 1000f; moved += ms / 1000f; };
 			}, (game, frame) =>
 			{
 				if (frame == 1)
+				{
+					game.Close();
 					return true;
+				}
 				Assert.True(ball.IsInitDone);
 				Assert.Contains(ball, game.GetObjects());
 				Assert.Equal(ball.Pos.X, ball.WorldTransformation.M41);
@@ -48,6 +55,23 @@ namespace Games.Tests
 			Assert.True(moved > 0);
 			Assert.Equal(moved, ball.Pos.X, 3);
 			Assert.Null(played.PhysicsWorld);
+			Assert.Equal(2, closings);
+			Assert.Equal(1, closed);
+		}
+
+		[Fact]
+		public void StatTimerMeasuresSectionsShorterThanAMillisecond()
+		{
+			float shortest = float.MaxValue;
+			for (int i = 0; i < 10; i++)
+			{
+				AvgStatTimer.Start("short section");
+				float dt;
+				while ((dt = AvgStatTimer.Stop("short section")) == 0)
+					AvgStatTimer.Start("short section");
+				shortest = Math.Min(shortest, dt);
+			}
+			Assert.InRange(shortest, 0.000001f, 0.999f);
 		}
 
 		[Fact]
@@ -58,7 +82,9 @@ namespace Games.Tests
 			TestGame.Run(game =>
 			{
 				LookAlongZ(game);
-				new BrumeCollisionPlane(game, 0, 1, 0, 0, null);
+				// A sideways pull along X and Z: the plane's friction holds the frictionless cube along one
+				// contact direction only, as each shape gives the friction of its own direction.
+				new BrumeCollisionPlane(game, 0, 1, 0, 0, null).SufacePhysics.Friction = 100;
 				cube = new BrumeLightedObject(game, "cube");
 				cube.Mesh = game.Meshes["cubeMesh"];
 				cube.HasGlobalSize = false;
@@ -70,10 +96,13 @@ namespace Games.Tests
 				cylinder.Pos = new BrumeVector(3, 3, 0);
 				foreach (BrumeObject o in new[] { cube, ball, cylinder })
 					o.HasPhysicsAndCollisions = true;
+				game.PhysicsWorld.SetGravity(2, -9.81f, 2);
 				Assert.IsType<BrumePhysicsBox>(cube.PhysicsBody);
-				Assert.IsType<BrumeCollisionBox>(Assert.Single(cube.PhysicsBody.GetCollisionShapes()));
+				Assert.IsType<BrumeCollisionBox>(Assert.Single(cube.PhysicsBody.GetCollisionShapes())).SufacePhysics.Friction = 0;
 				Assert.IsType<BrumePhysicsSphere>(ball.PhysicsBody);
 				Assert.IsType<BrumeCollisionSphere>(Assert.Single(ball.PhysicsBody.GetCollisionShapes()));
+				// The mass is the density (1) times the volume of the ball of radius 1.
+				Assert.Equal(4 / 3.0 * Math.PI, ball.PhysicsBody.OdeBodyMass.mass, 3);
 				Assert.IsType<BrumePhysicsCylinder>(cylinder.PhysicsBody);
 				Assert.IsType<BrumeCollisionCylinder>(Assert.Single(cylinder.PhysicsBody.GetCollisionShapes()));
 				Assert.Null(game.GenerateCollisionShapes(new BrumeObject(game, "no mesh")));
@@ -88,6 +117,7 @@ namespace Games.Tests
 			Assert.InRange(cube.Pos.Y, 0.95f, 1.05f);
 			Assert.InRange(ball.Pos.Y, 0.95f, 1.05f);
 			Assert.InRange(cylinder.Pos.Y, 0.45f, 0.55f);
+			Assert.True(Math.Abs(Math.Abs(cube.Pos.X + 3) - Math.Abs(cube.Pos.Z)) > 1, "cube at " + cube.Pos.X + ", " + cube.Pos.Z);
 		}
 
 		[Fact]
