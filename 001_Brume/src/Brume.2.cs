@@ -836,7 +836,7 @@ namespace Brume
 					tempZ = segCos * radius;
 					
 					vertices[offset].Position = new BrumeVector(tempX, tempY, tempZ);
-					vertices[offset].Normal = vertices[offset].Position;					
+					vertices[offset].Normal = BrumeVector.Normalize(vertices[offset].Position);					
 					// Tu runs from 0 to -1 around the ring, and Tv runs from 0 at the top to 1 at
 					// the bottom.
 					vertices[offset].Tu= -(float)seg/(float)segments;

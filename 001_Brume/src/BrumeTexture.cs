@@ -188,8 +188,8 @@ namespace Brume
         /// <param name="textureImpl"></param>
         public void SetInternal(BrumeTextureImplementation textureImpl) {
             // The previous implementation is disposed before the swap, so no one may keep using
-            // it. Passing the current instance disposes it and keeps it.
-            if (this.textureImpl != null) {
+            // it. Passing the current instance keeps it as it is.
+            if (this.textureImpl != null && this.textureImpl != textureImpl) {
                 this.textureImpl.Dispose();
             }
             this.textureImpl = textureImpl;

@@ -68,6 +68,7 @@ namespace Brume {
 				rot = BrumeMatrix.RotationZ(BrumeAngle.ToRadian(i*360f/torusPrecision));
 				p = BrumeVector.Transform(new BrumeVector(torusRadius,0,0), rot);
 				vertices[i].Position = p + new BrumeVector(ray,0,0);
+				vertices[i].Normal = BrumeVector.Normalize(p);
 				vertices[i].Diffuse = color.ToArgb();
 			}
 			// Every other ring is the first ring turned around Y by i steps.
@@ -76,6 +77,7 @@ namespace Brume {
 					rot = BrumeMatrix.RotationY(BrumeAngle.ToRadian(i*360f/torusPrecision));
 					p = BrumeVector.Transform(vertices[j].Position, rot);
 					vertices[i*(torusPrecision+1)+j].Position = p;
+					vertices[i*(torusPrecision+1)+j].Normal = BrumeVector.Transform(vertices[j].Normal, rot);
 					vertices[i*(torusPrecision+1)+j].Diffuse = color.ToArgb();
 				}
 			}

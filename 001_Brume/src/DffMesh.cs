@@ -41,11 +41,11 @@ namespace Brume
 				geometries[i].meshTextures  = null;
 				geometries[i].boundingSphereRadius = -1.0f;
 				geometries[i].boundingSphereRadius = dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereRadius;
-				// Y and Z are taken in swapped order for the sphere centre whatever the value of
-				// invert.
+				// Y and Z are swapped for the sphere centre when invert is set, as for the
+				// vertices below.
 				geometries[i].boundingSpherePos	  = new BrumeVector(dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereX,	
-									dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereZ,	
-									dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereY);
+									invert ? dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereZ : dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereY,
+									invert ? dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereY : dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereZ);
 
 				//Calculate MinPt & MaxPt
 				j = dff.clumps[0].geometryList.geometries[i].vertexCount;
@@ -300,12 +300,11 @@ namespace Brume
 					}
 					if (dff.clumps[0].geometryList.geometries[i].hasColorInfo)
 					{
-						// Colours are written as four separate components in red, green, blue,
-						// alpha order. The Diffuse slot is one packed value, so the component
-						// types decide the layout.
-						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].red);
-						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].green);
+						// Colours are written as four byte components in blue, green, red,
+						// alpha order, the memory layout of the packed ARGB Diffuse value.
 						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].blue);
+						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].green);
+						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].red);
 						gs.Write(dff.clumps[0].geometryList.geometries[i].colorInfos[j].alpha);
 					}
 					if (dff.clumps[0].geometryList.geometries[i].hasTextureInfo)

@@ -1028,7 +1028,10 @@ namespace Brume
             // Render-target textures are created in the default pool (see CreateTexture), so they
             // can be disposed by a device reset and have to be recreated.
             if (dxtexture.Disposed)
+            {
                 brume.GraphicApi.RestoreTexture(texture, BrumeTextureParams.FORMAT_RENDER_TARGET);
+                dxtexture = ((DirectX9Texture) texture.GetInternal()).GetTexture();
+            }
             // Level 0 is the full-size surface. Only that level receives the rendering.
             Surface reflectionSurface = dxtexture.GetSurfaceLevel(0);
             device.SetRenderTarget(0, reflectionSurface);

@@ -56,13 +56,13 @@ namespace Games.Tests
 		{
 			// object -> farthest vertex from the centre the caller's sizes give
 			Dictionary<BrumeObject, float> reach = new Dictionary<BrumeObject, float>();
-			BrumeObject square = null, quad = null, triangle = null, coneT = null, coneC = null;
+			BrumeObject square = null, quad = null, triangle = null, coneT = null, coneC = null, sphereT = null, torusC = null;
 			TestGame.Run(game =>
 			{
 				Camera(game);
 				reach[With(game, new BrumeCubeMeshTextured(game, "cubeT"))] = (float)Math.Sqrt(0.75);
 				reach[With(game, new BrumeCubeMeshColored(game, "cubeC", Color.Red))] = (float)Math.Sqrt(0.75);
-				reach[new BrumeSphereTextured(game, "sphereT", 2, 8, 6)] = 2;
+				reach[sphereT = new BrumeSphereTextured(game, "sphereT", 2, 8, 6)] = 2;
 				reach[With(game, new BrumeSphereMeshColored(game, "sphereC", 2, 8, 6, Color.Red))] = 2;
 				reach[coneT = new BrumeConeTextured(game, "coneT", 0.5f, 1, 3, 8)] = (float)Math.Sqrt(1 + 1.5 * 1.5);
 				reach[coneC = With(game, new BrumeConeMeshColored(game, "coneC", 0.5f, 1, 3, 8, Color.Red))] = (float)Math.Sqrt(1 + 1.5 * 1.5);
@@ -72,7 +72,7 @@ namespace Games.Tests
 				reach[new BrumeDiscColored(game, "discC", 2, 8, Color.Red)] = 2;
 				// hole radius + section diameter
 				reach[new BrumeTorusTextured(game, "torusT", 1, 0.5f, 8)] = 2;
-				reach[new BrumeTorusColored(game, "torusC", 1, 0.5f, 8, Color.Red)] = 2;
+				reach[torusC = new BrumeTorusColored(game, "torusC", 1, 0.5f, 8, Color.Red)] = 2;
 				reach[new BrumeOctaederTextured(game, "octaeder")] = 0.75f;
 				reach[square = new BrumeSquareTextured(game, "squareT", 2, 3)] = (float)Math.Sqrt(0.5);
 				reach[With(game, new BrumeSquareMeshColored(game, "squareC", 2, 3, Color.Red))] = (float)Math.Sqrt(0.5);
@@ -102,6 +102,10 @@ namespace Games.Tests
 				// The upper radius (0.5) is the rim at +height/2.
 				foreach (BrumeObject cone in new[] { coneT, coneC })
 					Assert.Equal(0.5f, Positions(cone.Mesh).Where(p => p.Z > 1).Max(p => (float)Math.Sqrt(p.X * p.X + p.Y * p.Y)), 4);
+				// Lit meshes carry unit normals, whatever their size.
+				foreach (BrumeObject lit in new[] { sphereT, torusC })
+					foreach (object v in lit.Mesh.GetVertexBuffer(typeof(object)))
+						Assert.Equal(1, ((BrumeVector)v.GetType().GetField("Normal").GetValue(v)).Length(), 4);
 				// Every primitive was drawn once in the last frame (no other scene object has faces).
 				Assert.Equal(faces, game.CurrentStatistics.nbrFaces);
 				return false;
@@ -249,7 +253,15 @@ namespace Games.Tests
 			{
 				float tu1 = ((BrumeVertex_PosNormTex2[])water.Mesh.GetVertexBuffer(typeof(BrumeVertex_PosNormTex2)))[0].Tu1;
 				if (frame == 1)
+				{
 					start = tu1;
+					// Handing a texture back its own implementation keeps it usable.
+					foreach (BrumeTexture t in game.RenderTextures.Keys)
+					{
+						t.SetInternal(t.GetInternal());
+						Assert.False(((Texture)t.GetInternal().GetType().GetMethod("GetTexture").Invoke(t.GetInternal(), null)).Disposed);
+					}
+				}
 				else
 					counted += game.ElapsedMs;
 				scroll = tu1 - start;

@@ -268,11 +268,13 @@ namespace Games.Tests
 				Chunk(0x1A, Struct(w => w.Write(1)),
 					Chunk(0x0F, Struct(w =>
 					{
-						w.Write((ushort)0x12); w.Write((ushort)0); w.Write(2); w.Write(4); w.Write(1);
+						w.Write((ushort)0x1A); w.Write((ushort)0); w.Write(2); w.Write(4); w.Write(1);
 						w.Write(1f); w.Write(1f); w.Write(0f);
+						for (int i = 0; i < 4; i++)
+							w.Write(new byte[] { 10, 20, 30, 255 }); // red, green, blue, alpha
 						foreach (short v in new short[] { 1, 0, 0, 2, 2, 0, 0, 3 }) // Vertex2, Vertex1, material, Vertex3
 							w.Write(v);
-						foreach (float f in new float[] { 0, 0, 0, 1.5f })
+						foreach (float f in new float[] { 0, 0.25f, 0, 1.5f }) // bounding sphere
 							w.Write(f);
 						w.Write(1); w.Write(1);
 						foreach (float f in new float[] { -1, -1, 0, -1, 1, 0, 1, 1, 0, 1, -1, 0, 0, 0, -1, 0, 0, -1, 0, 0, -1, 0, 0, -1 })
@@ -317,7 +319,12 @@ namespace Games.Tests
 			BrumeMeshGeometry geometry = mesh.rootFrame.FirstChild.Geometry;
 			Assert.Equal(4, mesh.GetNumVertices(geometry));
 			Assert.Equal(2, mesh.GetNumFaces(geometry));
+			Assert.Equal(new BrumeVector(0, 0.25f, 0), geometry.boundingSpherePos);
 			Assert.Same(quad.Childs[0], picked);
+			// Position, normal, then the packed colour of vertex 0.
+			byte[] vertex = new byte[28];
+			geometry.mesh.LockVertexBuffer(0).Read(vertex, 0, 28);
+			Assert.Equal(System.Drawing.Color.FromArgb(255, 10, 20, 30).ToArgb(), BitConverter.ToInt32(vertex, 24));
 		}
 
 		[Fact]
