@@ -82,10 +82,11 @@ namespace FunTD
             // Set the right Y value
             pLocation.Y = pLocation.Y + monsterDef.OffsetY;
 
-            // Speed is cast to int, so fractional values are truncated; for example, 1.9 becomes
-            // 1.
+            // GenericMonster takes an int speed, so the level's fractional speed is set again
+            // afterwards.
             BasicMonster monster = new GenericMonster(pLocation, 1, pLevel.MonsterLife, (int)pLevel.MonsterSpeed, monsterDef.MeshName, monsterDef.Lighted,
                 System.Drawing.Color.LightBlue, monsterDef.Size, monsterDef.AnimationName, monsterDef.RotationType);
+            monster.MaxSpeed = monster.Speed = pLevel.MonsterSpeed;
 
             // The counter goes down on removal, and removal only happens through this handler and
             // endArea_Enter.
@@ -103,6 +104,7 @@ namespace FunTD
         /// </summary>
         void endArea_Enter(MoveableEntity pMoveableEntity)
         {
+            if (!pMoveableEntity.IsAlive) return; // already counted, by a kill this frame or an earlier exit
             this._iNbCurrentUnitsAlive--;
 
             // Remove life point to the player

@@ -10,8 +10,10 @@ using RTSEngine;
 using RTSEngine.Entities;
 using RTSEngine.Entities.Moveable;
 using RTSEngine.Entities.Moveable.MoveableEntities;
+using RTSEngine.Entities.Projectiles;
 using RTSEngine.Entities.Static.Buildings;
 using RTSEngine.Entities.Static.Buildings.Towers;
+using RTSEngine.Triggers;
 using Xunit;
 
 namespace Games.Tests
@@ -278,6 +280,34 @@ namespace Games.Tests
 			{
 				Assert.Empty(Monsters(g));
 				Assert.Equal(gold, g.Player.Gold);
+				return true;
+			});
+		}
+
+		[Fact]
+		public void AMonsterKilledInsideTheExitAreaCountsOnceAsAKillAndCostsNoLife()
+		{
+			GenericMonster m = null;
+			int gold = 0;
+			Play(g =>
+			{
+				Monsters(g).ForEach(o => { o.Behavior = null; o.Location = new BrumeVector(0, o.Y, 29); });
+				m = Monsters(g)[0];
+				new MagicalProjectile(new BrumeVector(23, 0, 1), m, 1);
+				gold = g.Player.Gold;
+				return true;
+			}, g => g.ProjectilesManager.Projectiles.Count > 0, g =>
+			{
+				// In the exit area; the projectile kills it on its next move, in the frame the area is checked.
+				m.Location = new BrumeVector(12, m.Y, 1.5f);
+				m.Constitution = 0;
+				return true;
+			}, g => !m.IsAlive, g =>
+			{
+				object spawner = ((Delegate)GameRunner.Field(g.TriggersManager.BaseTriggers.OfType<RectangleAreaTrigger>().Single(), "Enter")).Target;
+				Assert.Equal(g.LevelLoader.Levels[1].MonsterNumber - 1, GameRunner.Field(spawner, "_iNbCurrentUnitsAlive"));
+				Assert.Equal(20, g.Player.Life);
+				Assert.Equal(gold + g.LevelLoader.Levels[1].GoldGiven, g.Player.Gold);
 				return true;
 			});
 		}
