@@ -95,7 +95,7 @@ namespace RTSEngine
 
         public bool IsValidTilePosition(int x, int y)
         {
-            return !(x < -0.5f || y < -0.5f || x > Width + 0.5f || y > Height + 0.5f);
+            return !(x < -0.5f || y < -0.5f || x >= Width || y >= Height);
         }
 
 

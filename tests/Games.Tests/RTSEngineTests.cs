@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,9 @@ using System.Windows.Forms;
 using Brume;
 using RTSEngine;
 using RTSEngine.Entities;
+using RTSEngine.Entities.Static.Buildings;
+using RTSEngine.GameLogic;
+using RTSEngine.GUI;
 using RTSEngine.Entities.Moveable.MoveableEntities;
 using RTSEngine.Entities.Projectiles;
 using RTSEngine.Entities.Static.Buildings.Towers;
@@ -42,6 +46,7 @@ namespace Games.Tests
 				Directory.Delete(dir, true);
 			}
 			Assert.Equal(new Size(24, 30), map.Size);
+			Assert.Equal(new[] { true, false, false }, new[] { map.IsValidTilePosition(23, 29), map.IsValidTilePosition(24, 0), map.IsValidTilePosition(0, 30) });
 			Assert.Equal(new[] { 1, 2 }, new[] { map.Map[0, 0].IndexTexture, map.Map[10, 29].IndexTexture });
 			Assert.Equal("Tree Tree Tree Tree Tree Flower NiceFlower Grass RedThing", string.Join(" ", map.Entities.Select(e => e.GetType().Name)));
 			Assert.True(treeBlocks);
@@ -86,7 +91,7 @@ namespace Games.Tests
 					midDistance = distance;
 				}
 				if (explosion == null && diagonal.Constitution < 20)
-					explosion = game.GetObjects().FirstOrDefault(o => o.RenderStates.AmbientLight == Color.LightBlue);
+					explosion = game.GetObjects().FirstOrDefault(o => o is BrumeSquareTextured && o.RenderStates.AmbientLight == Color.LightBlue);
 				else if (explosion != null)
 				{
 					maxExplosionSize = Math.Max(maxExplosionSize, explosion.Size);
@@ -125,10 +130,69 @@ namespace Games.Tests
 					Assert.Same(gone, canon.Target);
 					gone.Remove(); // as FunTD's exit area removes a monster that got through
 				}
-				return frame < 5;
+				if (frame == 5)
+				{
+					Assert.Same(next, canon.Target);
+					next.Hit(20); // killed, with no Removed subscriber
+				}
+				return frame < 7;
 			});
-			Assert.Same(next, canon.Target);
+			Assert.False(next.IsAlive);
+			Assert.DoesNotContain(next, RTSEngineForm.Engine.WorldEntitiesManager.WorldEntities);
 			Assert.Equal(20, gone.Constitution);
+		}
+
+		[Fact]
+		public void BuildManagerPlacesTheSelectedTowerWithNoSubscribersAndGameMapKeepsFootprintsInTheMap()
+		{
+			GuiManager gui = new GuiManager();
+			MagicTower preview = null;
+			Building built = null;
+			int count = 0;
+			RTSTestGame.Run(game =>
+			{
+				preview = new MagicTower(new BrumeVector(), 0);
+				gui.BuildManager.CurrentBuilding = preview;
+			}, (game, frame) =>
+			{
+				if (frame == 2)
+				{
+					// A 2 by 2 footprint: refused past the map's edge, freed whole on removal.
+					CanonTower big = new CanonTower(new BrumeVector(22, 0, 10), 0);
+					big.Width = big.Height = 2;
+					Assert.False(game.GameMap.CanBuild(big, new BrumeVector(23, 0, 10)));
+					game.GameMap.Build(big, big.Location);
+					GameMap.RemoveBuilding(big);
+					Assert.True(game.GameMap.Walkable[23, 11] && game.GameMap.CanBuild(big, big.Location));
+					count = game.GameMap.Buildings.Count;
+					GameRunner.Post(game, 0x200, IntPtr.Zero, (IntPtr)(400 | 250 << 16));
+					GameRunner.Post(game, 0x201, (IntPtr)1, (IntPtr)(400 | 250 << 16));
+				}
+				if (frame > 2)
+					gui.Update(game.GameMap);
+				built = frame > 2 ? game.GameMap.Buildings.Skip(count).FirstOrDefault() : null;
+				return built == null && frame < 100;
+			});
+			Assert.IsType<MagicTower>(built);
+			Assert.Equal(new[] { built.X, built.Z, 3.2f }, new[] { preview.X, preview.Z, ((BrumeObject)GameRunner.Field(preview, "_magicalSphere")).Pos.Y });
+		}
+
+		[Fact]
+		public void APathfinderUsedBeforeFindsTheSamePathAsANewOne()
+		{
+			Type type = typeof(PhysicMap).Assembly.GetType("RTSEngine.IA.Pathfinding.Pathfinder");
+			Func<object, int, int, int, int, List<Point>> path = null;
+			List<Point> first = null, again = null;
+			RTSTestGame.Run(game =>
+			{
+				path = (p, x, y, x2, y2) => (List<Point>)type.GetMethod("GetPath").Invoke(p, new object[] { x, y, x2, y2, game.GameMap });
+				object used = Activator.CreateInstance(type, true);
+				path(used, 0, 0, 8, 2);
+				first = path(Activator.CreateInstance(type, true), 8, 1, 0, 1);
+				again = path(used, 8, 1, 0, 1);
+			}, (game, frame) => false);
+			Assert.NotNull(first);
+			Assert.Equal(first, again);
 		}
 
 		[Fact]

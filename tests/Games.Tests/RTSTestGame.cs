@@ -48,7 +48,6 @@ namespace Games.Tests
 			MonstersMaker.MonsterDefinition def = MonstersMaker.MonstersDefinition["Blob"];
 			GenericMonster monster = new GenericMonster(new BrumeVector(x, def.OffsetY, z), ownerId, 20, (int)def.SpeedMax, def.MeshName,
 				def.Lighted, System.Drawing.Color.LightBlue, def.Size, def.AnimationName, def.RotationType);
-			monster.Removed += delegate(WorldEntity e) { };
 			return monster;
 		}
 

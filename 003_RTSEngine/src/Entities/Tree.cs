@@ -36,8 +36,7 @@ namespace RTSEngine.Entities
             _model.Orient(new BrumeVector(0, 1, 0), new BrumeVector(0, 0, 1));
 
             _model.Pos = pLocation;
-            // The model lift here is 0.0175 but SetPosition uses 0.02, so a moved tree sits
-            // slightly higher.
+            // SetPosition lifts the model by the same 0.0175.
             _model.Pos.Y += 0.0175f;
 
             // The box is divided by SIZE, so with the 0.035 scale it covers 1 by 1 world units and
@@ -81,12 +80,11 @@ namespace RTSEngine.Entities
         public override void SetPosition (BrumeVector pPosition)
         {
             _model.Pos = pPosition;
-            _model.Pos.Y += 0.02f;
+            _model.Pos.Y += 0.0175f;
             _shadowMatrix.M41 = pPosition.X;
             _shadowMatrix.M42 = 0.001f;
-            // No 0.01 Z offset here, unlike the constructor, so a moved tree's shadow shifts
-            // slightly.
-            _shadowMatrix.M43 = pPosition.Z;
+            // The same 0.01 Z offset as in the constructor.
+            _shadowMatrix.M43 = pPosition.Z + 0.01f;
             base.SetPosition(pPosition);
         }
 

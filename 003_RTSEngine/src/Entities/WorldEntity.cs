@@ -113,11 +113,9 @@ namespace RTSEngine.Entities
 				_bIsAlive=false;
 				Remove();
 				GameMap.RemoveEntity(this);
-				// Copying the event into a local before the call avoids a race on unsubscribe. The
-				// handler is called with no null check, so an entity that dies with no Removed
-				// subscriber throws here.
+				// Copying the event into a local before the call avoids a race on unsubscribe.
 				WorldEntityHandler handler=Removed;
-				handler(this);
+				if(handler!=null) handler(this);
 			}
 		}
 		/// <summary>

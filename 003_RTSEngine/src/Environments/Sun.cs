@@ -16,9 +16,8 @@ namespace RTSEngine.Environments
             BrumeVector Direction = -Pos;
             Direction.Normalize();
 
-            // Direction here is parallel to the X axis, so this cross product is zero and
-            // normalizing it degenerates.
-            BrumeVector Side = BrumeVector.Cross(Direction, new BrumeVector(1.0F, 0, 0));
+            // Direction here is parallel to the X axis, so the side is taken across the Y axis.
+            BrumeVector Side = BrumeVector.Cross(Direction, new BrumeVector(0, 1.0F, 0));
             Side.Normalize();
 
             light = new BrumeDirectionalLight(RTSEngineForm.Engine, "SomeLight", Direction, Side, Color.LightSteelBlue);

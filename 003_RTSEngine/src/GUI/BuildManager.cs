@@ -50,9 +50,8 @@ namespace RTSEngine.GUI
             if (BrumeMouse.IsLeftButtonPressed() && !pGuiManager.IsMouseInGUI())
             {
                 CancelEventArgs cancel = new CancelEventArgs();
-                // Raised with no null check, so a subscriber must exist before a left click can
-                // build.
-                ValidatingConstruction(CurrentBuilding, cancel);
+                // With no subscriber, nothing cancels the construction.
+                if (ValidatingConstruction != null) ValidatingConstruction(CurrentBuilding, cancel);
                 if (!cancel.Cancel)
                 {
                     BuildTower(pGameMap, loc);
@@ -75,7 +74,7 @@ namespace RTSEngine.GUI
             // The invoked type must have a constructor taking a location and an int.
             Building built = (Building)Utils.TypeInvoker.InvokeConstructor(className, new object[] { pLocation,0 });
             pGameMap.Build(built, pLocation);
-            ConstructionEnd(built);
+            if (ConstructionEnd != null) ConstructionEnd(built);
         }
 
         /// <summary>

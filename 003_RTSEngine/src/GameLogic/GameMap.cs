@@ -82,7 +82,7 @@ namespace RTSEngine.GameLogic
             int x = (int)pLocation.X;
             int y = (int)pLocation.Z;
             // The footprint spans Width by Height cells from the corner; it must be in bounds, as
-            // nothing checks it.
+            // CanBuild checks it.
             for (int a = x; a < x + building.Width; a++)
             {
                 for (int b = y; b < y + building.Height; b++)
@@ -103,7 +103,7 @@ namespace RTSEngine.GameLogic
             {
                 for (int b = y; b < y + building.Height; b++)
                 {
-                    if (_buildings[a, b] != null)
+                    if (a < 0 || b < 0 || a >= _physicMap.Width || b >= _physicMap.Height || _buildings[a, b] != null)
                     {
                         return false;
                     }
@@ -129,10 +129,15 @@ namespace RTSEngine.GameLogic
         {
             _lstBuildings.Remove(pBuilding);
             _lstEntities.Remove(pBuilding);
-            // Only the single cell at the rounded position is cleared, not the whole footprint
-            // that Build marked.
-            _buildings[(int) Math.Round(pBuilding.X), (int) Math.Round(pBuilding.Z)] = null;
-            _Walkable[(int) Math.Round(pBuilding.X), (int) Math.Round(pBuilding.Z)] = true;
+            // The whole footprint that Build marked is cleared, from the same truncated corner.
+            for (int a = (int)pBuilding.X; a < (int)pBuilding.X + pBuilding.Width; a++)
+            {
+                for (int b = (int)pBuilding.Z; b < (int)pBuilding.Z + pBuilding.Height; b++)
+                {
+                    _buildings[a, b] = null;
+                    _Walkable[a, b] = true;
+                }
+            }
         }
 
         public static void RemoveEntity (WorldEntity pEntity)

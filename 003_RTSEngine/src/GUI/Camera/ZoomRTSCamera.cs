@@ -203,10 +203,9 @@ namespace RTSEngine.GUI.Camera
                 if (!FirstClick)
                 {
                     CameraSpeed lSpeed;
-                    // A return on a sub-threshold axis also skips every later axis this update, so
-                    // a drag that is small vertically but large horizontally does not scroll
-                    // sideways.
-                    if (PosYAtClick > brume.WindowMouseY)
+                    // A vertical offset under the slowest border moves nothing vertically, and the
+                    // horizontal axis is still checked.
+                    if (PosYAtClick - brume.WindowMouseY > TrackBallSlowestBorder)
                     {
                         if (PosYAtClick - brume.WindowMouseY > TrackBallHighBorder)
                             lSpeed = CameraSpeed.HIGH;
@@ -222,7 +221,7 @@ namespace RTSEngine.GUI.Camera
                             return;
                         MoveUp(pElapsedTime, lSpeed);
                     }
-                    if (PosYAtClick < brume.WindowMouseY)
+                    if (PosYAtClick - brume.WindowMouseY < -TrackBallSlowestBorder)
                     {
                         if (PosYAtClick - brume.WindowMouseY < -TrackBallHighBorder)
                             lSpeed = CameraSpeed.HIGH;

@@ -145,11 +145,12 @@ namespace RTSEngine.IA.Pathfinding
 		}
 
 		/// <summary>
-		/// The open and closed lists are fields that are never cleared, so state from an earlier
-		/// call carries over into the next one.
+		/// The open and closed lists are fields, cleared at the start of each call.
 		/// </summary>
 		public List<Point> GetPath(int xStart, int yStart, int xEnd, int yEnd, GameMap pGameMap)
 		{
+			_lstOpen.Clear();
+			_lstClose.Clear();
 			Node oCurrentNode = new Node();
 			oCurrentNode.X = xStart;
 			oCurrentNode.Y = yStart;

@@ -55,7 +55,7 @@ namespace RTSEngine.Entities.Moveable.MoveableEntities
 // je met un guid por eviter la confusion avec meme nom d'objet complexe dans le moteur
             _object.RenderStates.Lighted = pLighted;
             _object.RenderStates.UseOwnAmbientLight = pLighted;
-            _object.RenderStates.AmbientLight = System.Drawing.Color.LightSteelBlue;
+            _object.RenderStates.AmbientLight = pAmbiantColor;
 
             _object.Mesh = mesh;
             _object.Size = pSize;

@@ -67,9 +67,9 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
 		public override void UpdatePreviewPosition(BrumeVector pLocation)
 		{
 			base.UpdatePreviewPosition(pLocation);
-			// Only the position is reset here, so the 3.2 height offset set in the constructor is
-			// lost.
+			// The sphere keeps the 3.2 height offset set in the constructor.
 			_magicalSphere.Pos=pLocation;
+			_magicalSphere.Pos.Y+=3.2f;
 			
 		}
 
