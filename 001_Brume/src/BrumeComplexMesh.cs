@@ -297,10 +297,10 @@ namespace Brume
             int numPrimVertex = geo.mesh.NumberFaces * 12;
             int numPrimIndex = geo.mesh.NumberFaces * 27;
 
-            // If the generated outline exceeds what the card can draw in one call, the thin
-            // wireframe is drawn in a more opaque red instead, after the stencil state has been
-            // restored.
-            if ((numPrimIndex / 3 > brume.GraphicCardCaps.MaxPrimitiveCount) || (numPrimVertex > brume.GraphicCardCaps.MaxPrimitiveCount))
+            // If the generated outline exceeds what the card can draw in one call, or what 16-bit
+            // indices reach (more than 5461 faces), the thin wireframe is drawn in a more opaque
+            // red instead, after the stencil state has been restored.
+            if ((numPrimIndex / 3 > brume.GraphicCardCaps.MaxPrimitiveCount) || (numPrimVertex > brume.GraphicCardCaps.MaxPrimitiveCount) || (numPrimVertex > 65536))
             {
                 device.RenderState.StencilEnable = false;
                 device.RenderState.StencilFunction = Compare.Always;
@@ -350,7 +350,7 @@ namespace Brume
                 IndexBuffer dest_ib = new IndexBuffer(typeof(short), numPrimIndex, device, Usage.WriteOnly, Pool.Default);
                 CustomVertex.PositionColored[] dest_buffer = (CustomVertex.PositionColored[])dest.Lock(0, 0);
                 short[] dest_ib_buffer = (short[])dest_ib.Lock(0, 0);
-                // The source indices are read as 16-bit values, three per face.
+                // The source indices are read as unsigned 16-bit values, three per face.
                 short[] source_ib_buffer = (short[])ib.Lock(0, typeof(short), LockFlags.ReadOnly, geo.mesh.NumberFaces * 3);
 
 
@@ -383,9 +383,9 @@ namespace Brume
                 // (a / 3) * 12 is that face's first outline vertex.
                 for (int a = 0; a < geo.mesh.NumberFaces * (int)3; a += (int)3)
                 {
-                    int vert1 = (int)source_ib_buffer[a];
-                    int vert2 = (int)source_ib_buffer[a + 1];
-                    int vert3 = (int)source_ib_buffer[a + 2];
+                    int vert1 = (int)(ushort)source_ib_buffer[a];
+                    int vert2 = (int)(ushort)source_ib_buffer[a + 1];
+                    int vert3 = (int)(ushort)source_ib_buffer[a + 2];
 
                     // The layout is checked again per vertex because src is an untyped Array, and
                     // only the Position field is taken.

@@ -106,8 +106,8 @@ namespace Brume
                     geometry.meshMaterials[i] = m;
 													
 
-					// Materials whose ambient alpha is below 1 are flagged as transparent.
-					if (materials[i].Material3D.AmbientColor.Alpha < 1f)
+					// Materials whose diffuse alpha is below 1 are flagged as transparent.
+					if (materials[i].Material3D.DiffuseColor.Alpha < 1f)
 					{
 						geometry.alpha[i] = true;
 					}

@@ -21,12 +21,12 @@ namespace Brume
         }
 
         /// <summary>
-        /// Only the two-argument overload clears Initialized. The three-argument AddElement, used
-        /// for TexCoords, goes to the base and leaves the flag set.
+        /// Both overloads clear Initialized: the two-argument AddElement of the base calls this
+        /// one with index 0.
         /// </summary>
-        public override BrumeVertexElement AddElement(int stream, BrumeVertexElementType type)
+        public override BrumeVertexElement AddElement(int stream, BrumeVertexElementType type, int index)
         {
-            BrumeVertexElement result = base.AddElement(stream,type);
+            BrumeVertexElement result = base.AddElement(stream,type,index);
             Initialized = false;
             return result;
         }
@@ -96,9 +96,11 @@ namespace Brume
                         format |= VertexFormats.Specular;
                         break;
                     case BrumeVertexElementType.TexCoords:
-                        // Maps the texcoord index to a TextureN count, so index 0 adds no texture
-                        // flag.
-                        switch (elem.Index)
+                        // Texcoord index n makes the set count n + 1 (Texture1 for index 0). The
+                        // count bits are cleared first, so the last set, the highest index, gives
+                        // the count.
+                        format &= ~VertexFormats.TextureCountMask;
+                        switch (elem.Index + 1)
                         {
                             case 0:
                                 break;

@@ -55,12 +55,12 @@ namespace Brume
         /// <returns></returns>
         public float nextFloat() {
             string s = nextString();
-            // Decimal points become commas before float.Parse reads the current culture, so "1.5"
-            // becomes "1,5".
+            // Decimal points become commas, which the French culture reads as the decimal
+            // separator whatever the machine's culture, so "1.5" becomes "1,5" and reads 1.5.
             if (s.Contains(".")) {
                 s = s.Replace('.', ',');
             }
-            return float.Parse(s);
+            return float.Parse(s, new System.Globalization.CultureInfo("fr-FR"));
         }
 
     }

@@ -25,7 +25,7 @@ namespace Microsoft.DirectX.Direct3D
 	{
 		None = 0, Position = 0x2, Transformed = 0x4, Normal = 0x10, PointSize = 0x20, Diffuse = 0x40,
 		Specular = 0x80, Texture0 = 0, Texture1 = 0x100, Texture2 = 0x200, Texture3 = 0x300, Texture4 = 0x400,
-		Texture5 = 0x500, Texture6 = 0x600, Texture7 = 0x700, Texture8 = 0x800
+		Texture5 = 0x500, Texture6 = 0x600, Texture7 = 0x700, Texture8 = 0x800, TextureCountMask = 0xF00
 	}
 
 	public enum Format

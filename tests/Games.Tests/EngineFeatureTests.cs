@@ -108,6 +108,15 @@ namespace Games.Tests
 						Assert.Equal(1, ((BrumeVector)v.GetType().GetField("Normal").GetValue(v)).Length(), 4);
 				// Every primitive was drawn once in the last frame (no other scene object has faces).
 				Assert.Equal(faces, game.CurrentStatistics.nbrFaces);
+				// Two texture sets (indices 0 and 1) make the count Texture2; a set added later asks for a new Init.
+				DirectX9VertexDeclaration declaration = new DirectX9VertexDeclaration(game);
+				declaration.AddElement(0, BrumeVertexElementType.Position);
+				declaration.AddElement(0, BrumeVertexElementType.TexCoords);
+				declaration.AddElement(0, BrumeVertexElementType.TexCoords, 1);
+				Assert.Equal(VertexFormats.Position | VertexFormats.Texture2, declaration.GetFormat());
+				declaration.Init();
+				declaration.AddElement(0, BrumeVertexElementType.TexCoords, 2);
+				Assert.False(declaration.Initialized);
 				return false;
 			});
 		}
@@ -121,8 +130,8 @@ namespace Games.Tests
 			TestGame.Run(game =>
 			{
 				Camera(game);
-				// blob.x with an un-animated frame of its own placed 3 along Z.
-				DataFile("hatblob.x", File.ReadAllText("Data/Meshes/blob.x").Replace(" Frame Body {",
+				// blob.x with a material of alpha 0.6 and an un-animated frame of its own placed 3 along Z.
+				DataFile("hatblob.x", File.ReadAllText("Data/Meshes/blob.x").Replace("1.0;1.0;1.0;1.0;;", "1.0;1.0;1.0;0.6;;").Replace(" Frame Body {",
 					" Frame Hat {\n  FrameTransformMatrix {\n   1,0,0,0,0,1,0,0,0,0,1,0,0,0,3,1;;\n  }\n }\n Frame Body {"));
 				BrumeXMesh mesh = new BrumeXMesh(game, "blob", "hatblob.x", false);
 				blob = new BrumeLightedObject(game, "blob" + Guid.NewGuid());
@@ -143,7 +152,9 @@ namespace Games.Tests
 			Assert.Equal("Root", x.rootFrame.Name);
 			BrumeMeshGeometry geometry = x.rootFrame.Find("Body").Geometry;
 			Assert.Equal(1, geometry.dwNumMaterials);
-			Assert.Equal(Color.White.ToArgb(), geometry.meshMaterials[0].Diffuse.ToArgb());
+			Assert.Equal(Color.FromArgb(153, Color.White).ToArgb(), geometry.meshMaterials[0].Diffuse.ToArgb());
+			// Its diffuse alpha makes the material transparent.
+			Assert.True(geometry.alpha[0]);
 			Assert.Equal("blob.png", geometry.meshTextures[0].Name);
 			Assert.Equal(12, x.GetNumFaces());
 			// The key at 0.5 s lifts the body by 0.2; at the end (1 s) it is back at 0, once.

@@ -75,6 +75,23 @@ namespace Games.Tests
 		}
 
 		[Fact]
+		public void StringTokenizerReadsDecimalPointsWhateverTheMachinesCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+			try
+			{
+				StringTokenizer tokens = new StringTokenizer("1.5,2", ",");
+				Assert.Equal(1.5f, tokens.nextFloat());
+				Assert.Equal(2, tokens.nextInt());
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void CubeSphereAndCylinderGetShapesAndBodiesThenFallAndRestOnPlane()
 		{
 			BrumeObject cube = null, ball = null, cylinder = null;
@@ -320,6 +337,8 @@ namespace Games.Tests
 			Assert.Equal(4, mesh.GetNumVertices(geometry));
 			Assert.Equal(2, mesh.GetNumFaces(geometry));
 			Assert.Equal(new BrumeVector(0, 0.25f, 0), geometry.boundingSpherePos);
+			// A renderware matrix keeps its M33 when adapted.
+			Assert.Equal(1, BrumeTools.fromRenderwareMatrix(BrumeMatrix.Identity).M33);
 			Assert.Same(quad.Childs[0], picked);
 			// Position, normal, then the packed colour of vertex 0.
 			byte[] vertex = new byte[28];
