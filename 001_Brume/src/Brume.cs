@@ -1460,9 +1460,9 @@ namespace Brume
 		protected override void OnDeactivate(System.EventArgs e)
 		{
 			minimized = true;
-			// Unlike OnActivated, there is no null check. A deactivate event before BrumeInit
-			// creates DebugConsole would throw.
-			DebugConsole.EvtDeactivate(e);
+			// As in OnActivated, DebugConsole is null until BrumeInit succeeds.
+			if (DebugConsole != null)
+				DebugConsole.EvtDeactivate(e);
 		}
 		
 		/// <summary> Called when mouse moves. </summary>
@@ -1472,49 +1472,56 @@ namespace Brume
 			WindowMouseX = e.X;
 			WindowMouseY = e.Y;
 
-			DebugConsole.EvtMouseMove(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtMouseMove(e);
 		}
 
 		/// <summary> Called when mouse buttoons are pressed. </summary>
 		/// <param name="e">Contains mouse informations.</param>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			DebugConsole.EvtMouseDown(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtMouseDown(e);
 		}
 		
 		/// <summary> Called when mouse buttoons are released. </summary>
 		/// <param name="e">Contains mouse informations.</param>
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			DebugConsole.EvtMouseUp(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtMouseUp(e);
 		}
 
 		/// <summary> Called when a mouse button is double clicked. </summary>
 		/// <param name="e">Contains mouse informations.</param>
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
 		{
-			DebugConsole.EvtMouseDoubleClick(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtMouseDoubleClick(e);
 		}
 
 		/// <summary> Called when mouse wheel moves. </summary>
 		/// <param name="e">Contains mouse informations.</param>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			DebugConsole.EvtMouseWheel(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtMouseWheel(e);
 		}
 
 		/// <summary> Called on KeyDown. </summary>
 		/// <param name="e">Not used.</param>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			DebugConsole.EvtKeyDown(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtKeyDown(e);
 		}
 	
 		/// <summary> Called on KeyUp. </summary>
 		/// <param name="e">Not used.</param>
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
-			DebugConsole.EvtKeyUp(e);
+			if (DebugConsole != null)
+				DebugConsole.EvtKeyUp(e);
 		}		
 		#endregion
 
@@ -1572,9 +1579,9 @@ namespace Brume
         public void SetActiveCamera(BrumeCamera cam)
         {
             // Sets the new camera active before the old one is deactivated. If cam is already the
-            // active camera, it ends up inactive.
+            // active camera, it stays active.
             if(!cam.Active) { cam.Active = true; }
-            if(ActiveCamera != null) { ActiveCamera.Active = false;  }
+            if(ActiveCamera != null && ActiveCamera != cam) { ActiveCamera.Active = false;  }
 
             ActiveCamera = cam;
         }

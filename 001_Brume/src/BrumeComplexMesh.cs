@@ -592,12 +592,13 @@ namespace Brume
             // setMaterials is turned off so RenderSubset does not replace the selection material
             // with the mesh's own materials. It is turned back on right after drawing.
             setMaterials = false;
+            int nbrVertices = brume.Statistics.nbrVertices, nbrFaces = brume.Statistics.nbrFaces;
             RenderGeometry(geo);
             setMaterials = true;
-            // The statistics added by RenderGeometry are reduced by the whole mesh totals, so the
+            // The statistics added by RenderGeometry for this geometry are taken back, so the
             // outline pass is not counted as normal drawing.
-            brume.Statistics.nbrVertices -= GetNumVertices();
-            brume.Statistics.nbrFaces -= GetNumFaces();
+            brume.Statistics.nbrVertices = nbrVertices;
+            brume.Statistics.nbrFaces = nbrFaces;
             brume.GraphicApi.SetLighted(setWasLighted);
             brume.GraphicApi.SetFillMode(setWireframe);
             brume.GraphicApi.SetWorld(oldWorld);

@@ -30,7 +30,10 @@ namespace Brume {
             if (this.gearTimer >= this.gearChangeTime)
             {
                 if (this.currentGear != this.targetGear)
+                {
                     this.currentGear = this.targetGear;
+                    this.gearTimer = 0.0f;
+                }
                 else
                     this.gearTimer = 0.0f;
             }

@@ -241,12 +241,13 @@ namespace Brume
             }
             brume.GraphicApi.SetMaterial (mat);
             // rendu
+            int nbrVertices = brume.Statistics.nbrVertices, nbrFaces = brume.Statistics.nbrFaces;
             Render ();
             // stats
-            brume.Statistics.nbrVertices -= GetNumVertices ();
-            // Render added this pass to the statistics; subtracting it again keeps the outline
-            // from counting as extra geometry.
-            brume.Statistics.nbrFaces -= GetNumFaces ();
+            brume.Statistics.nbrVertices = nbrVertices;
+            // Whatever Render added for this pass is taken back, so the outline does not count as
+            // extra geometry.
+            brume.Statistics.nbrFaces = nbrFaces;
             // remise en état
             brume.GraphicApi.SetLighted (SAVED_LIGHTED);
             brume.GraphicApi.SetFillMode (SAVED_FILL_MODE);

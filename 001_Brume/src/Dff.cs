@@ -510,7 +510,10 @@ namespace Brume
 		{
 			BrumeLog.error("Dff.load", "Error end of file : " + dffFileName);
 		}
-		br.Close();
+		finally
+		{
+			br.Close();
+		}
 		if(BrumeLog.isDebug)
 			BrumeLog.debug("Dff.load", "File " + dffFileName + " loaded !");
 

@@ -1445,8 +1445,8 @@ namespace Brume
             switch (value)
             {
                 case BrumeTextureParams.FILTERING_NO:
-                    device.SamplerState[index].MinFilter = TextureFilter.Linear;
-                    device.SamplerState[index].MagFilter = TextureFilter.Linear;
+                    device.SamplerState[index].MinFilter = TextureFilter.Point;
+                    device.SamplerState[index].MagFilter = TextureFilter.Point;
                     break;
                 case BrumeTextureParams.FILTERING_LINEAR:
                     device.SamplerState[index].MinFilter = TextureFilter.Linear;

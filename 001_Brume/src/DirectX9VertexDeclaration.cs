@@ -63,6 +63,9 @@ namespace Brume
             }
 
             velem[elemCount] = VertexElement.VertexDeclarationEnd;
+            // The declaration built by an earlier Init is released before it is replaced.
+            if (this.Declaration != null)
+                this.Declaration.Dispose();
             // Needs a DirectX9GraphicApi with a live device; any other GraphicApi throws an
             // invalid cast.
             this.Declaration = new VertexDeclaration(((DirectX9GraphicApi)this.brume.GraphicApi).device, velem);

@@ -29,7 +29,7 @@ namespace Brume
             // field, as in ",a", returns an empty string.
             if (line.IndexOf(sep) != -1) {
                 string s = line.Substring(0, line.IndexOf(sep));
-                line = line.Substring(line.IndexOf(sep)+1);
+                line = line.Substring(line.IndexOf(sep)+sep.Length);
                 return s.Trim();
             } else if ((line != null) && (line.Trim() != "") && ((line.IndexOf(sep) == -1) || (line.IndexOf(sep) != -1))) {
                 // The last token is returned but not consumed, so further calls return it again. A
