@@ -29,13 +29,10 @@ namespace Brume {
             }
             if (this.gearTimer >= this.gearChangeTime)
             {
+                // The timer restarts after a shift too, so the next one waits the change time.
                 if (this.currentGear != this.targetGear)
-                {
                     this.currentGear = this.targetGear;
-                    this.gearTimer = 0.0f;
-                }
-                else
-                    this.gearTimer = 0.0f;
+                this.gearTimer = 0.0f;
             }
             else
                 this.gearTimer += fElapsedTime;

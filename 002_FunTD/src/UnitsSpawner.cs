@@ -104,7 +104,9 @@ namespace FunTD
         /// </summary>
         void endArea_Enter(MoveableEntity pMoveableEntity)
         {
-            if (!pMoveableEntity.IsAlive) return; // already counted, by a kill this frame or an earlier exit
+            // A monster no longer alive was already counted, by a kill this frame or an earlier exit.
+            if (!pMoveableEntity.IsAlive)
+                return;
             this._iNbCurrentUnitsAlive--;
 
             // Remove life point to the player
