@@ -496,13 +496,13 @@ namespace Brume
       public void save(String file) {
          // FileMode.Create replaces the whole file.
          FileStream fs = File.Open(file,FileMode.Create);
-         StreamWriter sr = new StreamWriter(fs);
+         StreamWriter sw = new StreamWriter(fs);
          for (int i=0; i < entries.Count; i+=2) {
             string left = (string)entries[i];
             string right =(string) entries[i+1];
-            sr.WriteLine(left+"="+right);
+            sw.WriteLine(left+"="+right);
          }
-         sr.Close();
+         sw.Close();
       }//save
    }//class
 }//namespace
@@ -1246,14 +1246,14 @@ namespace Brume
 			// The bounding sphere is centred on the midpoint of v with half its length as radius,
 			// enclosing the segment from the origin to v. For example, v = (4, 0, 0) gives centre
 			// (2, 0, 0) and radius 2.
-			BrumeVector tmp = v;
-			tmp.X = tmp.X / 2;
-			tmp.Y = tmp.Y / 2;
-			tmp.Z = tmp.Z / 2;
-			float radius = tmp.Length();
+			BrumeVector center = v;
+			center.X = center.X / 2;
+			center.Y = center.Y / 2;
+			center.Z = center.Z / 2;
+			float radius = center.Length();
 
 			AddBoundingSphere (
-			new BrumeBoundingSphere(tmp, radius));
+			new BrumeBoundingSphere(center, radius));
 			
 			// The counter is shared by all instances, so each generated mesh name is distinct.
 			Mesh = new BrumeVectorMeshColored (brume, "BrumeVectorMeshColored" + count++, v, color);

@@ -793,8 +793,8 @@ namespace Brume
             material_1.SetGlobalReflection(0, 0, 255);
 
             // Sphere mesh instance
-            BrumeSphereMeshTextured sphere_1 = new BrumeSphereMeshTextured(this, "sphereMesh", 1, 10, 10);
-			BrumeSphereMeshTextured sphere_2 = new BrumeSphereMeshTextured(this, "smallSphereMesh", 0.01f, 10, 10);
+            new BrumeSphereMeshTextured(this, "sphereMesh", 1, 10, 10);
+			new BrumeSphereMeshTextured(this, "smallSphereMesh", 0.01f, 10, 10);
 			
 			// Cube mesh instance
 			new BrumeCubeMeshTextured(this, "cubeMesh");
@@ -812,9 +812,7 @@ namespace Brume
 			GetTexture("frustum.jpg");  
 
             BrumeTexture base_tex = this.GetTexture("comics.png");
-			// The count of glyph quads, 95, goes with COMIC_FONT_MAP. Changing the map length
-			// means changing this count too.
-			BrumeQuadGridMeshTextured comicFontMesh = new BrumeQuadGridMeshTextured(this, "comicFontMesh", 24, 30, base_tex.TextureWidth, base_tex.TextureHeight, 95);
+			BrumeQuadGridMeshTextured comicFontMesh = new BrumeQuadGridMeshTextured(this, "comicFontMesh", 24, 30, base_tex.TextureWidth, base_tex.TextureHeight, COMIC_FONT_MAP.Length);
 
 			ComicFont = new BrumeFont(this, "Comic Font", comicFontMesh, COMIC_FONT_MAP);
 			// The font's constructor is assumed to add it through AddObject. This queued removal
@@ -828,7 +826,7 @@ namespace Brume
 			ComicFont.Pos.Z = 0.02f;
 
             base_tex = this.GetTexture("arial.png");
-			BrumeQuadGridMeshTextured arialFontMesh = new BrumeQuadGridMeshTextured(this, "arialFontMesh", 32, 32, base_tex.TextureWidth, base_tex.TextureHeight, 107);
+			BrumeQuadGridMeshTextured arialFontMesh = new BrumeQuadGridMeshTextured(this, "arialFontMesh", 32, 32, base_tex.TextureWidth, base_tex.TextureHeight, ARIAL_FONT_MAP.Length);
 
             ArialFont = new BrumeFont(this, "Arial Font", arialFontMesh, ARIAL_FONT_MAP);
             RemoveObject(ArialFont);
@@ -838,7 +836,7 @@ namespace Brume
             ArialFont.RenderStates.UseOwnAmbientLight = true;
             ArialFont.Size = 16;
 
-			new BrumeQuadGridMeshTextured(this, "debugFontMesh", 32, 32, base_tex.TextureWidth, base_tex.TextureHeight, 107);
+			new BrumeQuadGridMeshTextured(this, "debugFontMesh", 32, 32, base_tex.TextureWidth, base_tex.TextureHeight, ARIAL_FONT_MAP.Length);
 
 			// DebugFont reuses arialFontMesh. The debugFontMesh created above is only registered,
 			// never used here.

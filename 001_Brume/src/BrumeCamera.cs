@@ -346,8 +346,7 @@ namespace Brume {
                 pp.Y = 1.0f - (y / this.brume.ControlToRender.ClientSize.Height) * 2.0f;
             pp.Z = 1;
 
-            BrumeMatrix m = ViewMatrix * this.ProjectionMatrix;
-            BrumeMatrix mi = m;
+            BrumeMatrix mi = ViewMatrix * this.ProjectionMatrix;
             mi.Invert();
             pp = BrumeVector.Transform(pp, mi);
             pp = pp - ray.Pos;

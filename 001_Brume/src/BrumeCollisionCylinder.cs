@@ -32,7 +32,7 @@ namespace Brume
         {
             //adding the collision geom/shape
             this.CollisionShape =
-                new CappedCylinderGeom((Space)space, radius, length);
+                new CappedCylinderGeom(space, radius, length);
             // Stores this wrapper on the geom so collision callbacks can recover the Brume shape
             // and its source object.
             this.CollisionShape.UserData = this;

@@ -11,7 +11,7 @@ namespace Brume {
 		
 		public BrumeCollisionPlane(BrumeCollisionSpace space, float a, float b, float c, float d, BrumeObject obj) : base(space, obj) {
 			// The plane is stored as the coefficients a, b, c, d of the plane equation.
-			CollisionShape = new Ode.PlaneGeom((Ode.Space) space, a,b,c,d);
+			CollisionShape = new Ode.PlaneGeom(space, a,b,c,d);
 			// UserData points back to this shape so that collision callbacks can find the engine
 			// object from the geometry.
 			CollisionShape.UserData = this;

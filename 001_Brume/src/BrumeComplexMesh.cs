@@ -106,7 +106,6 @@ namespace Brume
                     // bones. For example, BoneId {3, 7, -1, -1} gives 1, and the draw needs 2
                     // blend matrices.
                     int numInfl = 0;
-                    numInfl = 0;
                     BoneCombination[] brc = geometry.skinningInfo.boneCombinationTable;
                     for (int infl = 0; infl < geometry.skinningInfo.MaxFaceInfl; infl++)
                     {
@@ -381,7 +380,7 @@ namespace Brume
 
                 // a steps one triangle (three indices) at a time, so a / 3 is the face number and
                 // (a / 3) * 12 is that face's first outline vertex.
-                for (int a = 0; a < geo.mesh.NumberFaces * (int)3; a += (int)3)
+                for (int a = 0; a < geo.mesh.NumberFaces * 3; a += 3)
                 {
                     int vert1 = (int)(ushort)source_ib_buffer[a];
                     int vert2 = (int)(ushort)source_ib_buffer[a + 1];

@@ -20,7 +20,7 @@ namespace Brume {
             // The farthest point is the wider rim at half height, e.g. radius 0.5 and height 1
             // give about 0.707.
             BrumeVector p = new BrumeVector(maxRadius, height / 2.0f, 0);
-            maxRadius = (float)p.Length();
+            maxRadius = p.Length();
             AddBoundingSphere(new BrumeBoundingSphere(new BrumeVector(0, 0, 0), maxRadius));
 
             Mesh = new BrumeConeMeshTextured(brume, "BrumeConeMeshTextured" + count++, radiusUp, radiusDown, height, nbrSubdiv);

@@ -50,9 +50,9 @@ namespace Brume
 		/// </summary>
 		public override void Render()
 		{
-			float ratio = Math.Max(fontMesh.Width, fontMesh.Height);
-			float advance = Size * fontMesh.Width / ratio;
-			float lineHeight = Size * fontMesh.Height / ratio;
+			float largestSide = Math.Max(fontMesh.Width, fontMesh.Height);
+			float advance = Size * fontMesh.Width / largestSide;
+			float lineHeight = Size * fontMesh.Height / largestSide;
 
 			foreach (MessageStruct message in messages)
 			{

@@ -71,9 +71,7 @@ namespace Brume {
 		}
 
 		public override void Render() {
-			BrumeMatrix matWorld = WorldTransformation;
-
-			BrumeMatrix parWorld = matWorld;
+			BrumeMatrix parWorld = WorldTransformation;
 			// Forces the diagonal scale terms to 1 so particles keep their size whatever the
 			// object's scaling; a zero term gives NaN.
 			parWorld.M11 = parWorld.M11 * (1 / parWorld.M11);

@@ -48,9 +48,6 @@ namespace Brume
             BrumeMatrix m = rwMatrix;
             m.M13 = -rwMatrix.M13; m.M23 = -rwMatrix.M23; m.M31 = -rwMatrix.M31; m.M32 = -rwMatrix.M32; m.M41 = -rwMatrix.M41; m.M43 = -rwMatrix.M43;
             
-
-            m.M13 = -rwMatrix.M13; m.M23 = -rwMatrix.M23; m.M31 = -rwMatrix.M31; m.M32 = -rwMatrix.M32;
-            
             return m;
         }
 

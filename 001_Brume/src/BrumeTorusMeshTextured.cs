@@ -124,7 +124,7 @@ namespace Brume
                     vertices [y * (torusPrecision + 1) + x].Position = vec;
                     // Tu runs from 0 to 2 around the ring, so the texture repeats twice along the
                     // sweep.
-                    vertices [y * (torusPrecision + 1) + x].Tu = (float)(2.0f * y / torusPrecision);
+                    vertices [y * (torusPrecision + 1) + x].Tu = 2.0f * y / torusPrecision;
                     vertices [y * (torusPrecision + 1) + x].Tv = vertices [x].Tv;
                     vec = BrumeVector.Transform (vertices [x].Normal, mat);
                     vertices [y * (torusPrecision + 1) + x].Normal = vec;

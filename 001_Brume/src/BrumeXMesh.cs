@@ -65,7 +65,7 @@ namespace Brume
                 geometry.mipmapped = brumeMesh.mipmapped;
                 
                 //We check if the loaded mesh has got normals. If it hasnt got normals we generate it
-                if ((meshData.Mesh.VertexFormat != (VertexFormats)0) && ((meshData.Mesh.VertexFormat & VertexFormats.Normal) == (VertexFormats)0))
+                if ((meshData.Mesh.VertexFormat != VertexFormats.None) && ((meshData.Mesh.VertexFormat & VertexFormats.Normal) == VertexFormats.None))
 				{
                     // Clone is needed because the vertex format of an existing mesh cannot gain a
                     // normal in place.

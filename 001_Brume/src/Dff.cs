@@ -467,9 +467,9 @@ namespace Brume
 					break;
 			}
 
-			if(sectionHeader.sectionSize > 0 && sectionHeader.sectionType != 0 && sectionHeader.sectionType != 1 && sectionHeader.sectionType != 39056121 && sectionHeader.sectionType != 39056125 && sectionHeader.sectionType != 39056120 && sectionHeader.sectionType != 2 && sectionHeader.sectionType != 1294 && sectionHeader.sectionType != 39056126 && sectionHeader.sectionType != 278 && sectionHeader.sectionType != 286 && sectionHeader.sectionType != 261 && sectionHeader.sectionType != 31 && sectionHeader.sectionType != 288)
+			if(sectionHeader.sectionSize > 0 && sectionHeader.sectionType != (uint)DFFConsts.rwUNDEFINED && sectionHeader.sectionType != (uint)DFFConsts.rwDATA && sectionHeader.sectionType != (uint)DFFConsts.rwUNKNOWN1 && sectionHeader.sectionType != (uint)DFFConsts.rwUNKNOWN2 && sectionHeader.sectionType != (uint)DFFConsts.rwUNKNOWN0 && sectionHeader.sectionType != (uint)DFFConsts.rwSTRING && sectionHeader.sectionType != (uint)DFFConsts.rwBIN_MESH && sectionHeader.sectionType != (uint)DFFConsts.rwFRAME && sectionHeader.sectionType != (uint)DFFConsts.rwSKIN && sectionHeader.sectionType != (uint)DFFConsts.rwHANIM && sectionHeader.sectionType != (uint)DFFConsts.rwMORPH && sectionHeader.sectionType != (uint)DFFConsts.rwRIGHT_TO_RENDER && sectionHeader.sectionType != (uint)DFFConsts.rwMATERIAL_EFFECTS)
 			{
-				if(sectionHeader.sectionType != 3 || (parentSection == 14 || parentSection == 15 || parentSection == 20))
+				if(sectionHeader.sectionType != (uint)DFFConsts.rwEXTENSION || (parentSection == (int)DFFConsts.rwFRAMELIST || parentSection == (int)DFFConsts.rwGEOMETRY || parentSection == (int)DFFConsts.rwATOMIC))
 				{
 				loadSections(br, offset, offset + (long) sectionHeader.sectionSize, level + 1, (long) sectionHeader.sectionType, ref dffObject);
 

@@ -39,7 +39,6 @@ namespace Brume
 				geometries[i].dwNumMaterials = 0;
 				geometries[i].meshMaterials = null;
 				geometries[i].meshTextures  = null;
-				geometries[i].boundingSphereRadius = -1.0f;
 				geometries[i].boundingSphereRadius = dff.clumps[0].geometryList.geometries[i].boundingInfo.BoundingSphereRadius;
 				// Y and Z are swapped for the sphere centre when invert is set, as for the
 				// vertices below.
@@ -176,7 +175,7 @@ namespace Brume
 			}
 
 			BrumeMatrix mat = new BrumeMatrix();
-			int nbrFrames = (int) dff.clumps[0].frameList.frameCount;
+			int nbrFrames = dff.clumps[0].frameList.frameCount;
 			BrumeMeshFrame[] frames;
 			if (nbrFrames > 0)
 				frames = new BrumeMeshFrame[nbrFrames];
@@ -232,7 +231,7 @@ namespace Brume
 			this.rootFrame = frames[0];
 			this.firstAnimFrame = this.rootFrame.FirstChild;
 
-			nbrAtomics = (int)dff.clumps[0].nbrAtomics;
+			nbrAtomics = dff.clumps[0].nbrAtomics;
 
 			if (nbrAtomics > 0)
 				atomics = new DffMeshAtomic[nbrAtomics];
@@ -241,8 +240,8 @@ namespace Brume
 
 			for (i=0;i<nbrAtomics;i++)
 			{
-				atomics[i].frame    = (int)dff.clumps[0].atomics[i].frameNumber;
-				atomics[i].geometry = (int)dff.clumps[0].atomics[i].geometryNumber;
+				atomics[i].frame    = dff.clumps[0].atomics[i].frameNumber;
+				atomics[i].geometry = dff.clumps[0].atomics[i].geometryNumber;
 				// An atomic binds a geometry to a frame, and the geometry takes that frame's name
 				// as its meshName.
 				frames[atomics[i].frame].Geometry = geometries[atomics[i].geometry];
@@ -377,19 +376,19 @@ namespace Brume
 				// The attribute buffer holds one material id per face, in the same order as the
 				// index buffer. It is written before OptimizeInPlace so the attribute sort can use
 				// it.
-				int[] array1 = geometries[i].mesh.LockAttributeBufferArray(LockFlags.None);
+				int[] attributes = geometries[i].mesh.LockAttributeBufferArray(LockFlags.None);
 				for (j = 0;j<faceCount;j++)
 				{
-					array1[j] = (int)dff.clumps[0].geometryList.geometries[i].faceInfos[j].Flags;
+					attributes[j] = (int)dff.clumps[0].geometryList.geometries[i].faceInfos[j].Flags;
 				}
-				geometries[i].mesh.UnlockAttributeBuffer(array1);
+				geometries[i].mesh.UnlockAttributeBuffer(attributes);
 				for (uint j1=0;j1<dff.clumps[0].geometryList.geometries[i].materialList.materialCount;++j1)
 				{
 					// Half the extent is added to the minimum to get the box centre. For example,
 					// min (-2,0,4) and max (6,2,4) give a half extent of (4,1,0) and a position of
 					// (2,1,4).
-					BrumeVector sol = new BrumeVector((maxPoint[j1].X-minPoint[j1].X)/2.0f,(maxPoint[j1].Y-minPoint[j1].Y)/2.0f,(maxPoint[j1].Z-minPoint[j1].Z)/2.0f);
-					geometries[i].positions[j1] = minPoint[j1] + sol;
+					BrumeVector halfExtent = new BrumeVector((maxPoint[j1].X-minPoint[j1].X)/2.0f,(maxPoint[j1].Y-minPoint[j1].Y)/2.0f,(maxPoint[j1].Z-minPoint[j1].Z)/2.0f);
+					geometries[i].positions[j1] = minPoint[j1] + halfExtent;
 				}
 				
 				// Adjacency takes three entries per face. The 0.01 epsilon treats vertices that
@@ -418,12 +417,11 @@ namespace Brume
 		/// </summary>
 		public void CreateMaterials(int i)
 		{
-			geometries[i].dwNumMaterials = (int)dff.clumps[0].geometryList.geometries[i].materialList.materialCount;
+			geometries[i].dwNumMaterials = dff.clumps[0].geometryList.geometries[i].materialList.materialCount;
 			geometries[i].meshMaterials  = new BrumeMaterial[geometries[i].dwNumMaterials];
 			geometries[i].alpha = new bool[geometries[i].dwNumMaterials];
 			for (uint j=0;j<geometries[i].dwNumMaterials;j++)
 				geometries[i].alpha[j] = false;
-			BrumeMaterial mat0 = new BrumeMaterial();
 			BrumeMaterial goodmat = null;
 			for (uint j=0; j<geometries[i].dwNumMaterials; j++)
 			{
@@ -473,7 +471,7 @@ namespace Brume
 						BrumeTexture tex=null;
 						if (brume.Textures.ContainsKey(texMask))
 						{
-							tex = (BrumeTexture)brume.Textures[texMask];
+							tex = brume.Textures[texMask];
 							if (tex.HasAlpha)
 								geometries[i].alpha[j] = true;
 						}
@@ -503,7 +501,6 @@ namespace Brume
 				for (uint j=0;j<dff.clumps[0].geometryList.geometries[i].materialList.materialCount;j++)
 					if (dff.clumps[0].geometryList.geometries[i].materialList.materials[j].textureCount > 0)
 					{
-						string temp		 = dff.clumps[0].geometryList.geometries[i].materialList.materials[j].TextureInfos[0].texName;
 						string maskName	 = dff.clumps[0].geometryList.geometries[i].materialList.materials[j].TextureInfos[0].maskName;
 						if ((dff.clumps[0].geometryList.geometries[i].materialList.materials[j].TextureInfos[0].hasAlpha==1)
 							&& (maskName != ""))

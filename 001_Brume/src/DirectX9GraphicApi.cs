@@ -232,8 +232,8 @@ namespace Brume
             brumeCaps.MaxNbrOfBlendMatrices = d3dCaps.MaxVertexBlendMatrices;
             // Shader versions become one float as major + minor/10. For example, version 2.0 gives
             // 2.0 and version 1.1 gives 1.1. The shader support flags below compare against 1.0.
-            brumeCaps.MaxVertexShaderVersion = d3dCaps.VertexShaderVersion.Major + (float)d3dCaps.VertexShaderVersion.Minor / (float)10;
-            brumeCaps.MaxPixelShaderVersion = d3dCaps.PixelShaderVersion.Major + (float)d3dCaps.PixelShaderVersion.Minor / (float)10;
+            brumeCaps.MaxVertexShaderVersion = d3dCaps.VertexShaderVersion.Major + (float)d3dCaps.VertexShaderVersion.Minor / 10;
+            brumeCaps.MaxPixelShaderVersion = d3dCaps.PixelShaderVersion.Major + (float)d3dCaps.PixelShaderVersion.Minor / 10;
             brumeCaps.MaxAnisotropicFiltering = d3dCaps.MaxAnisotropy;
             brumeCaps.MaxUserClipPlanes = d3dCaps.MaxUserClipPlanes;
             brumeCaps.MaxPrimitiveCount = d3dCaps.MaxPrimitiveCount;
@@ -1216,7 +1216,7 @@ namespace Brume
     {
       // Only the first back buffer of swap chain 0 is saved.
       Surface s=device.GetBackBuffer(0,0,BackBufferType.Mono);
-      SurfaceLoader.Save(filename.ToString(), ImageFileFormat.Jpg,s);
+      SurfaceLoader.Save(filename, ImageFileFormat.Jpg,s);
       // The back-buffer surface is released after saving.
       s.Dispose();
     }
@@ -1388,8 +1388,7 @@ namespace Brume
                 // A file format with no Brume counterpart is reported as FORMAT_UNKNOWN.
                 textureFormat = DirectX9GraphicApi.GetBrumeTextureFormat(texinfo.Format);
 
-                DirectX9Texture dxtexin = new DirectX9Texture(texture, texinfo.Width, texinfo.Height);
-                return dxtexin;
+                return new DirectX9Texture(texture, texinfo.Width, texinfo.Height);
             }
             catch (Exception ex)
             {
@@ -2380,7 +2379,7 @@ namespace Brume
                 case BrumeTextureParams.TRANSFORM_PROJECT_3:
                     // Count3 with Projected means the first three transformed coordinates are
                     // used, divided by the third. Count4 below divides by the fourth.
-                    device.TextureState[index].TextureTransform = ((TextureTransform)(TextureTransform.Count3 | TextureTransform.Projected));
+                    device.TextureState[index].TextureTransform = TextureTransform.Count3 | TextureTransform.Projected;
                     texType = TransformType.Texture0;
                     // Stage index 0..7 selects the texture transform slot with the same number.
                     // Any other index keeps Texture0.
@@ -2398,7 +2397,7 @@ namespace Brume
                     device.SetTransform(texType, BrumeToDirectXMatrix(transform));
                     break;
                 case BrumeTextureParams.TRANSFORM_PROJECT_4:
-                    device.TextureState[index].TextureTransform = ((TextureTransform)(TextureTransform.Count4 | TextureTransform.Projected));
+                    device.TextureState[index].TextureTransform = TextureTransform.Count4 | TextureTransform.Projected;
                     texType = TransformType.Texture0;
                     switch (index)
                     {

@@ -31,7 +31,7 @@ namespace Brume
                 string s = line.Substring(0, line.IndexOf(sep));
                 line = line.Substring(line.IndexOf(sep)+sep.Length);
                 return s.Trim();
-            } else if ((line != null) && (line.Trim() != "") && ((line.IndexOf(sep) == -1) || (line.IndexOf(sep) != -1))) {
+            } else if ((line != null) && (line.Trim() != "")) {
                 // The last token is returned but not consumed, so further calls return it again. A
                 // blank remainder throws instead.
                 return line.Trim();
