@@ -228,7 +228,7 @@ namespace Brume
 						else
 							dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].hasLightHeader = false;
 						// Flag for color informations.
-						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & 0x8) != 0)
+						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & (int)DFFObjectConsts.rwOBJECT_VERTEX_COLOR) != 0)
 						{
 							if(BrumeLog.isDebug)
 								BrumeLog.debug("Dff.loadSections", blank + " flag . color information offset = " +  offset);
@@ -251,7 +251,7 @@ namespace Brume
 							dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].hasColorInfo = false;
 
 						
-						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & 0x4) != 0)
+						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & (int)DFFObjectConsts.rwOBJECT_VERTEX_UV) != 0)
 						{
 							if(BrumeLog.isDebug)
 								BrumeLog.debug("Dff.loadSections", blank + " flag . texture mapping information offset = " +  offset);
@@ -326,7 +326,7 @@ namespace Brume
 						}
 
 						// Flag for normal informations.
-						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & 0x10) != 0)
+						if((dffObject.clumps[dffObject.nbrClumps-1].geometryList.geometries[dffObject.clumps[dffObject.nbrClumps-1].geometryList.nbrGeometries-1].flags & (int)DFFObjectConsts.rwOBJECT_VERTEX_NORMAL) != 0)
 						{
 							if(BrumeLog.isDebug)
 								BrumeLog.debug("Dff.loadSections", blank + " flag . normal information offset = " +  offset);
