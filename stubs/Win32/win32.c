@@ -1,7 +1,7 @@
 /*
  * Stand-in for the few Win32 entry points (User32.dll, Kernel32.dll) that Brume's own
  * P/Invokes call. Built with gcc into libbrumewin32.so and mapped for Mono by
- * 001_Brume/Brume.dll.config (<dllmap>); the DllImport lines in Brume stay as they are.
+ * Brume/Brume.dll.config (<dllmap>); the DllImport lines in Brume stay as they are.
  *
  * - QueryPerformanceCounter/Frequency: a monotonic nanosecond clock, counted from shortly
  *   before the first call so the engine's float milliseconds stay exact.
