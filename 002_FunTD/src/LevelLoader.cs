@@ -20,7 +20,7 @@ namespace FunTD
             private int _iLevelNumber;
             private int _iMonsterNumber;
             private int _iMonsterLife;
-            private float _iMonsterSpeed;
+            private float _fMonsterSpeed;
             private int _iGoldGiven;
 
             public int LevelNumber
@@ -44,8 +44,8 @@ namespace FunTD
 
             public float MonsterSpeed
             {
-                get { return this._iMonsterSpeed; }
-                set { this._iMonsterSpeed = value; }
+                get { return this._fMonsterSpeed; }
+                set { this._fMonsterSpeed = value; }
             }
 
             public int MonsterNumber

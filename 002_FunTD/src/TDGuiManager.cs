@@ -29,7 +29,7 @@ namespace FunTD
             // so the two leave a 6 pixel gap.
             btnMagicalTower = new GuiButton("tower", new Rectangle(40,
                 RTSEngineForm.Engine.BrumeHeight - 70, 64, 64));
-            btnMagicalTower.Click += new EventHandler(btnTower_Click);
+            btnMagicalTower.Click += new EventHandler(btnMagicalTower_Click);
 
             btnCanonTower = new GuiButton("tower", new Rectangle(110,
                 RTSEngineForm.Engine.BrumeHeight - 70, 64, 64));
@@ -56,7 +56,7 @@ namespace FunTD
             RTSEngineForm.Engine.WorldEntitiesManager.Remove(building);
         }
 
-        private void btnTower_Click(object sender, EventArgs e)
+        private void btnMagicalTower_Click(object sender, EventArgs e)
         {
             buildManager.CancelBuilding();
             RTSEngine.Entities.Static.Buildings.Towers.MagicTower building = new RTSEngine.Entities.Static.Buildings.Towers.MagicTower(default(BrumeVector), 0);

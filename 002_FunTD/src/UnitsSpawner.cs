@@ -55,13 +55,13 @@ namespace FunTD
             for (int i = 0; i < level.MonsterNumber; i++)
             {
                 // Get random coordinates for this path
-                float rand1 = r.Next(10, 20);
+                float randomX = r.Next(10, 20);
                 // Gives a spawn depth between 28.0 and 29.9 in steps of 0.1, while X is a whole
                 // number from 10 to 19.
-                float rand2 = r.Next(280, 300) / 10f;
+                float randomZ = r.Next(280, 300) / 10f;
 
                 // Spawn a new enemy at start point
-                this.SpawnUnit(new BrumeVector(rand1, 0, rand2), level);
+                this.SpawnUnit(new BrumeVector(randomX, 0, randomZ), level);
             }
         }
 
@@ -93,7 +93,7 @@ namespace FunTD
             monster.Removed += new WorldEntity.WorldEntityHandler(monster_Destroy);
 
             // Make it walking to our "endArea"
-            WalkBehavior walker = new WalkBehavior(monster as MoveableEntity);
+            WalkBehavior walker = new WalkBehavior(monster);
 
             // Walks toward depth 0 while keeping the spawn X.
             walker.GoToPositionFast((int)pLocation.X, 0, this._gameMap);
@@ -112,7 +112,7 @@ namespace FunTD
             // Remove life point to the player
             (RTSEngineForm.Engine as FunTDForm).Player.Life -= 1;
 
-            (pMoveableEntity as WorldEntity).Remove(); // remove our monster
+            pMoveableEntity.Remove(); // remove our monster
 
             if (this._iNbCurrentUnitsAlive == 0)
                 this.LaunchNextLevel();
