@@ -78,8 +78,7 @@ namespace RTSEngine
 			int iTextureIndex = int.Parse(pNode.Attributes["texture"].Value);
 			int iModelIndex = int.Parse(pNode.Attributes["model"].Value);
 
-			Tile t = new Tile(_oBrume,iModelIndex,iTextureIndex,pMapType,x,y);
-			return t;
+			return new Tile(_oBrume,iModelIndex,iTextureIndex,pMapType,x,y);
 		}
 
         private void CreateEntities(XmlNodeList pLstEntities, PhysicMap pMap)
@@ -94,7 +93,7 @@ namespace RTSEngine
 				float fZ = float.Parse(entity.Attributes["locationZ"].Value.Replace(',','.'),System.Globalization.CultureInfo.InvariantCulture);
 				// The constructor is looked up by type name and is expected to register the entity
 				// with the map; the returned reference is not kept here.
-				Entities.MapEntity oTrainEntity = (Entities.MapEntity) TypeInvoker.InvokeConstructor(strType, new object[] {_oBrume, pMap, new BrumeVector(fX, fY, fZ)});
+				Entities.MapEntity oMapEntity = (Entities.MapEntity) TypeInvoker.InvokeConstructor(strType, new object[] {_oBrume, pMap, new BrumeVector(fX, fY, fZ)});
 			}
 		}
 

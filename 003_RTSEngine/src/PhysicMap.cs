@@ -17,10 +17,10 @@ namespace RTSEngine
     /// </summary>
     public class PhysicMap
     {
-        private string _strpMapName;
+        private string _strMapName;
         public string MapName
         {
-            get { return _strpMapName; }
+            get { return _strMapName; }
         }
         private string _strMapType;
         public string MapType
@@ -68,7 +68,7 @@ namespace RTSEngine
             _size = new Size(pWidth, pHeight);
             // Static field: building a new map replaces the index for every PhysicMap.
             PhysicMap._mapEntities = new List<MapEntity>[pWidth, pHeight];
-            _strpMapName = pMapName;
+            _strMapName = pMapName;
             _strMapType = pMapType;
             _map = pMap;
         }

@@ -20,7 +20,7 @@ namespace RTSEngine.Entities
             // orientation differ.
             _model = new BrumeLightedObject(pBrume, "grass");
             BrumeSquareMeshTextured planGrass = MapTexturesAndModelsManager.GetModelFromId(0);
-            BrumeLightedObject[] boundingBoxes = new BrumeLightedObject[2];
+            BrumeLightedObject[] grassPlanes = new BrumeLightedObject[2];
 
             _model = new BrumeLightedObject(pBrume, "grass");
             _model.Mesh = planGrass;
@@ -40,36 +40,36 @@ namespace RTSEngine.Entities
             _model.AddBoundingBox(new BrumeBoundingBox(new Brume.BrumeVector(-0.2f, -0.2f, -0.2f) / 0.5f,
                                                     new Brume.BrumeVector(0.2f, 0.2f, 0.2f) /0.5f));
 
-            boundingBoxes[0] = new BrumeLightedObject(pBrume, "grass");
-            boundingBoxes[0].Mesh = planGrass;
-            boundingBoxes[0].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
-            boundingBoxes[0].RenderStates.Lighted = false;
-            boundingBoxes[0].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
-            boundingBoxes[0].RenderStates.AlphaTestingValue = 255;
-            boundingBoxes[0].Size = SIZE;
+            grassPlanes[0] = new BrumeLightedObject(pBrume, "grass");
+            grassPlanes[0].Mesh = planGrass;
+            grassPlanes[0].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
+            grassPlanes[0].RenderStates.Lighted = false;
+            grassPlanes[0].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
+            grassPlanes[0].RenderStates.AlphaTestingValue = 255;
+            grassPlanes[0].Size = SIZE;
 
             // (1, 0, 2) normalizes to about (0.447, 0, 0.894). The second plane uses -1 on X, so
             // the two planes mirror each other around the Z axis.
             BrumeVector normalVector = new BrumeVector(1.0f, 0.0f, 2.0f);
             normalVector.Normalize();
 
-            boundingBoxes[0].Orient(normalVector, new BrumeVector(0.0f, 1.0f, 0.0f));
-            _model.AddChild(boundingBoxes[0]);
+            grassPlanes[0].Orient(normalVector, new BrumeVector(0.0f, 1.0f, 0.0f));
+            _model.AddChild(grassPlanes[0]);
 
-            boundingBoxes[1] = new BrumeLightedObject(pBrume, "grass");
-            boundingBoxes[1].Mesh = planGrass;
-            boundingBoxes[1].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
-            boundingBoxes[1].RenderStates.Lighted = false;
-            boundingBoxes[1].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
-            boundingBoxes[1].RenderStates.AlphaTestingValue = 255;
-            boundingBoxes[1].Size = SIZE;
-            boundingBoxes[1].Billboarding = true;
+            grassPlanes[1] = new BrumeLightedObject(pBrume, "grass");
+            grassPlanes[1].Mesh = planGrass;
+            grassPlanes[1].RenderStates.Texture[0] = pBrume.GetTexture(TEXTURENAME);
+            grassPlanes[1].RenderStates.Lighted = false;
+            grassPlanes[1].RenderStates.AlphaTesting = BrumeRenderParams.ALPHATESTING_GREATHEREQUAL;
+            grassPlanes[1].RenderStates.AlphaTestingValue = 255;
+            grassPlanes[1].Size = SIZE;
+            grassPlanes[1].Billboarding = true;
 
             BrumeVector normalVector2 = new BrumeVector(-1.0f, 0.0f, 2.0f);
             normalVector2.Normalize();
 
-            boundingBoxes[1].Orient(normalVector2, new BrumeVector(0.0f, 1.0f, 0.0f));
-            _model.AddChild(boundingBoxes[1]);
+            grassPlanes[1].Orient(normalVector2, new BrumeVector(0.0f, 1.0f, 0.0f));
+            _model.AddChild(grassPlanes[1]);
 
         }
 

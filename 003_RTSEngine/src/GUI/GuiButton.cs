@@ -100,17 +100,17 @@ namespace RTSEngine.GUI
         /// </summary>
         private BrumeTexture GetStateTexture(ButtonState pState)
         {
-            string strString = _strTextureName;
+            string strTextureFileName = _strTextureName;
 
             if (pState == ButtonState.Default)
             {
-                strString += "N.png";
+                strTextureFileName += "N.png";
             }
             else if (pState == ButtonState.Hover)
             {
-                strString += "H.png";
+                strTextureFileName += "H.png";
             }
-            return RTSEngineForm.Engine.GetTexture(strString);
+            return RTSEngineForm.Engine.GetTexture(strTextureFileName);
         }
     }
 

@@ -14,11 +14,11 @@ namespace RTSEngine.Entities.Projectiles
 		/// <summary>
 		/// Colorfiltering lors du lancement du projectile
 		/// </summary>
-		private ColorFiltering lauchcolorfiltering;
+		private ColorFiltering launchcolorfiltering;
 		/// <summary>
 		/// Colorfiltering lors de l'imimpact du projectile
 		/// </summary>
-		private ColorFiltering launchcolorfiltering;
+		private ColorFiltering impactcolorfiltering;
 		public MagicalProjectile (BrumeVector pLocation, WorldEntity pTarget, int pDamage):base(pLocation,pTarget,pDamage)
 		{
 			_object = new BrumeSquareTextured(RTSEngineForm.Engine, "o");
@@ -44,11 +44,11 @@ namespace RTSEngine.Entities.Projectiles
 
 			// The two filters start each other from their OnEnd events. Orange for 1 leads to
 			// yellow for 0.5, and back again, for as long as the projectile exists.
-			lauchcolorfiltering=new ColorFiltering(_object,System.Drawing.Color.Orange,1f);
-			lauchcolorfiltering.OnEnd+=new ColorFiltering.ColorFilteringEvent(coffe);
-			launchcolorfiltering=new ColorFiltering(_object,System.Drawing.Color.Yellow,0.5f);
-			launchcolorfiltering.OnEnd+=new ColorFiltering.ColorFilteringEvent(fifi);
-			lauchcolorfiltering.Begin();
+			launchcolorfiltering=new ColorFiltering(_object,System.Drawing.Color.Orange,1f);
+			launchcolorfiltering.OnEnd+=new ColorFiltering.ColorFilteringEvent(launchcolorfiltering_OnEnd);
+			impactcolorfiltering=new ColorFiltering(_object,System.Drawing.Color.Yellow,0.5f);
+			impactcolorfiltering.OnEnd+=new ColorFiltering.ColorFilteringEvent(impactcolorfiltering_OnEnd);
+			launchcolorfiltering.Begin();
 
 		}
 
@@ -62,13 +62,13 @@ namespace RTSEngine.Entities.Projectiles
 			base.Update(pElapsedTime, pGameMap);
 		}
 
-		private void coffe()
+		private void launchcolorfiltering_OnEnd()
+		{
+			impactcolorfiltering.Begin();
+		}
+		private void impactcolorfiltering_OnEnd()
 		{
 			launchcolorfiltering.Begin();
-		}
-		private void fifi()
-		{
-			lauchcolorfiltering.Begin();
 		}
 
 		private void _object_MoveEvent(BrumeObject obj, float fElapsedTime)

@@ -44,7 +44,7 @@ namespace RTSEngine.Entities.Moveable.MoveableEntities
             :base(pLocation, pSpeedMax, pConstitution, pOwnerId)
         {
             // Creation du mesh de la tower
-            BrumeXMesh mesh = (BrumeXMesh)EntitiesModelLoader.GetModel(RTSEngineForm.Engine, pMeshName);
+            BrumeXMesh mesh = EntitiesModelLoader.GetModel(RTSEngineForm.Engine, pMeshName);
             
             // ASSOCIATION DE L'ANIMATION
             BrumeAnimationManager.AddAnimationsFromMesh(mesh);

@@ -71,13 +71,13 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
             _model.MoveEvent += new BrumeObjectMoveDelegate(_model_MoveEvent);
         }
 
-        public override bool IsInRange(WorldEntity pBuilding, out int pDistance)
+        public override bool IsInRange(WorldEntity pEnnemy, out int pDistance)
         {
             float x, z, xOther, zOther;
             x = Tower.X;
             z = Tower.Z;
-            xOther = pBuilding.X;
-            zOther = pBuilding.Z;
+            xOther = pEnnemy.X;
+            zOther = pEnnemy.Z;
             // Truncated to int before the strict comparison, so a distance of 4.9 becomes 4 and
             // passes a range of 5.
             pDistance = (int)Math.Sqrt((x - xOther) * (x - xOther) + (z - zOther) * (z - zOther));
@@ -89,7 +89,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
 
         public override WorldEntity GetClosestEnnemyInRange(Tower pTower, List<WorldEntity> pListEnnemies)
         {
-            int closestEnnemy = int.MaxValue;
+            int closestDistance = int.MaxValue;
             WorldEntity closestEnnemyEntity = null;
             foreach (WorldEntity be in pListEnnemies)
             {
@@ -97,9 +97,9 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 int distance;
                 if (IsInRange(be, out distance))
                 {
-                    if (distance < closestEnnemy)
+                    if (distance < closestDistance)
                     {
-                        closestEnnemy = distance;
+                        closestDistance = distance;
                         closestEnnemyEntity = be;
                     }
                 }

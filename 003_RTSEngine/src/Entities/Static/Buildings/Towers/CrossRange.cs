@@ -159,7 +159,7 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
         /// </summary>
         public override WorldEntity GetClosestEnnemyInRange(Tower pTower, List<WorldEntity> pListEnnemies)
         {
-            int closestEnnemy = int.MaxValue;
+            int closestDistance = int.MaxValue;
             WorldEntity closestEnnemyEntity = null;
             foreach (WorldEntity be in pListEnnemies)
             {
@@ -168,9 +168,9 @@ namespace RTSEngine.Entities.Static.Buildings.Towers
                 int distance;
                 if (IsInRange(be, out distance))
                 {
-                    if (distance < closestEnnemy)
+                    if (distance < closestDistance)
                     {
-                        closestEnnemy = distance;
+                        closestDistance = distance;
                         closestEnnemyEntity = be;
                     }
                 }
