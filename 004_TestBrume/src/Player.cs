@@ -66,9 +66,9 @@ namespace TestBrume
             this._brume = pBrume;
 
             // Creation de l'object 3d
-            BrumeXMesh _shipMesh = new BrumeXMesh(pBrume, "padmesh" + pPseudo, "pad.x", false);
+            BrumeXMesh shipMesh = new BrumeXMesh(pBrume, "padmesh" + pPseudo, "pad.x", false);
             _shipObject = new BrumeLightedObject(pBrume, "pad" + pPseudo);
-            _shipObject.Mesh = _shipMesh;
+            _shipObject.Mesh = shipMesh;
 
             // Creation du moteur pour le vaisseau
             _reactorEffect = new Effects.FireEffect(pBrume, _shipObject, new BrumeVector(1.5f, 0, 0));

@@ -18,43 +18,43 @@ namespace TestBrume
             // 1000 keeps all of the cube inside the view range.
             const int SIZE = 400;
 
-            BrumeSquareTextured texture = new BrumeSquareTextured(brume, "down");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01d.jpg");
-            texture.Size = SIZE;
+            BrumeSquareTextured square = new BrumeSquareTextured(brume, "down");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01d.jpg");
+            square.Size = SIZE;
             // The first vector is the normal that faces the camera, the second is the face's up.
             // Each texture has to match the direction it is placed on.
-            texture.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, -1));
-            texture.Pos = new BrumeVector(0, -(SIZE / 2), 0);
+            square.Orient(new BrumeVector(0, -1, 0), new BrumeVector(0, 0, -1));
+            square.Pos = new BrumeVector(0, -(SIZE / 2), 0);
 
-            texture = new BrumeSquareTextured(brume, "face");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01f.jpg");
-            texture.Size = SIZE;
-            texture.Orient(new BrumeVector(-1,0,0),new BrumeVector(0,1,0));
-            texture.Pos = new BrumeVector(-(SIZE/2),0,0);
+            square = new BrumeSquareTextured(brume, "face");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01f.jpg");
+            square.Size = SIZE;
+            square.Orient(new BrumeVector(-1,0,0),new BrumeVector(0,1,0));
+            square.Pos = new BrumeVector(-(SIZE/2),0,0);
 
-            texture = new BrumeSquareTextured(brume, "right");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01l.jpg");
-            texture.Size = SIZE;
-            texture.Orient(new BrumeVector(0, 0, -1), new BrumeVector(0, 1, 0));
-            texture.Pos = new BrumeVector(0,0, -(SIZE / 2));
+            square = new BrumeSquareTextured(brume, "right");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01l.jpg");
+            square.Size = SIZE;
+            square.Orient(new BrumeVector(0, 0, -1), new BrumeVector(0, 1, 0));
+            square.Pos = new BrumeVector(0,0, -(SIZE / 2));
 
-            texture = new BrumeSquareTextured(brume, "left");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01r.jpg");
-            texture.Size = SIZE;
-            texture.Orient(new BrumeVector(0, 0, +1), new BrumeVector(0, 1, 0));
-            texture.Pos = new BrumeVector(0, 0, +(SIZE / 2));
+            square = new BrumeSquareTextured(brume, "left");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01r.jpg");
+            square.Size = SIZE;
+            square.Orient(new BrumeVector(0, 0, +1), new BrumeVector(0, 1, 0));
+            square.Pos = new BrumeVector(0, 0, +(SIZE / 2));
 
-            texture = new BrumeSquareTextured(brume, "back");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01b.jpg");
-            texture.Size = SIZE;
-            texture.Orient(new BrumeVector(+1, 0, 0), new BrumeVector(0, 1, 0));
-            texture.Pos = new BrumeVector((SIZE / 2), 0, 0);
+            square = new BrumeSquareTextured(brume, "back");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01b.jpg");
+            square.Size = SIZE;
+            square.Orient(new BrumeVector(+1, 0, 0), new BrumeVector(0, 1, 0));
+            square.Pos = new BrumeVector((SIZE / 2), 0, 0);
 
-            texture = new BrumeSquareTextured(brume, "top");
-            texture.RenderStates.Texture[0] = brume.GetTexture("faesky01u.jpg");
-            texture.Size = SIZE;
-            texture.Orient(new BrumeVector(0,1, 0), new BrumeVector(-1, 0, 0));
-            texture.Pos = new BrumeVector(0, (SIZE / 2), 0);
+            square = new BrumeSquareTextured(brume, "top");
+            square.RenderStates.Texture[0] = brume.GetTexture("faesky01u.jpg");
+            square.Size = SIZE;
+            square.Orient(new BrumeVector(0,1, 0), new BrumeVector(-1, 0, 0));
+            square.Pos = new BrumeVector(0, (SIZE / 2), 0);
         }
         #endregion
     }
